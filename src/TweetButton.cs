@@ -1,0 +1,40 @@
+using UnityEngine;
+using System.Collections;
+
+public class TweetButton : MonoBehaviour {
+
+    public string m_message = string.Empty;
+
+ 	// Use this for initialization
+	void Start () {
+	
+	}
+	
+	// Update is called once per frame
+	void Update () {
+	
+	}
+
+
+    public void OnClickButton()
+    {
+        // Builds the same message and Flurry event as LineButton, with type "Twitter". The parent
+        // must carry a NextDialog.
+        NextDialog nd = transform.parent.gameObject.GetComponent<NextDialog>();
+        m_message = GameManager.Instance.GetTutorialText(41);
+        int totalAllStageCount = GameManager.Instance.LastIndex;
+        m_message = m_message.Replace("{STAGE}", totalAllStageCount.ToString());
+
+        SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(nd.SE_BUTTON);
+
+        // Shares before logging, the reverse of LineButton's order.
+        SPShareUtility.TwitterShare(m_message);
+
+        // Flurry
+        string EventName = "Social Message";
+        Hashtable eventParameters = new Hashtable();
+        eventParameters.Add("type", "Twitter");
+        eventParameters.Add("Stage", totalAllStageCount.ToString());
+        FlurryManager.logEvent(EventName, eventParameters);
+    }
+}
