@@ -1,4 +1,5 @@
 using UnityEngine;
+using LWF;
 
 public class Alice : MonoBehaviour {
 

@@ -1,4 +1,5 @@
 using UnityEngine;
+using LWF;
 using UnionAssets.FLE;
 
 public class AliceForStagSelect : MonoBehaviour {

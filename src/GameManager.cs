@@ -55,7 +55,7 @@ public class GameManager {
 	/// <summary>
 	/// Kept until ReadHintData finds a saved hint file.
 	/// </summary>
-	int m_hintPoint = 6;
+	int m_hintPoint = 10;
 	int m_stagePlayCount;
 	string m_sceneName;
 	string m_lastSceneName;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using LWF;
 
 /// <summary>
 /// Forwards calls to LwfAlice on the same object. m_lwfAlice is set in Start, so these need Start
@@ -33,7 +34,7 @@ public class HoleDownAlice : MonoBehaviour {
 
 	public void OnSetLWFAlpha(float alpha)
 	{
-		m_lwfAlice.SetAlpha(alpha);
+		m_lwfAlice.setAlpha(alpha);
 	}
 
 	public void OnSetEnable()

@@ -1,4 +1,5 @@
 using UnityEngine;
+using LWF;
 using System.Collections.Generic;
 using UnityEngine.UI;
 

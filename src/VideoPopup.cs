@@ -1,0 +1,5 @@
+public class VideoPopup {
+	public enum VideoType {
+		UNLOCK_STAGE_TYPE = 3,
+	}
+}

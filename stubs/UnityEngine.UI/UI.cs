@@ -1,0 +1,30 @@
+// Stand-in for UnityEngine.UI: Text and Button keep their values; a Button's onClick runs its
+// persistent calls and listeners when the host clicks it. Nothing is drawn.
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Graphic : Behaviour
+    {
+        public Color color = Color.white;
+    }
+
+    public class Text : Graphic
+    {
+        public string text = "";
+        public int fontSize = 14;
+        public FontStyle fontStyle = FontStyle.Normal;
+    }
+
+    public class Image : Graphic
+    {
+        public Sprite sprite;
+    }
+
+    public class Button : Behaviour
+    {
+        public class ButtonClickedEvent : UnityEvent { }
+        public bool interactable = true;
+        public ButtonClickedEvent onClick = new ButtonClickedEvent();
+    }
+}
