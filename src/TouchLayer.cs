@@ -374,7 +374,6 @@ public class TouchLayer : MonoBehaviour {
     private void OnMouseDown () {
 		m_screenPoint = Camera.main.WorldToScreenPoint(transform.position);
         Vector3 tp = Camera.main.ScreenToWorldPoint(new Vector3(Input.mousePosition.x, Input.mousePosition.y, m_screenPoint.z));
-        tp.z = 0.0f;
         //押した位置
         Vector3 pos = (transform.position - tp);
         pos.x *= -1;
@@ -442,6 +441,7 @@ public class TouchLayer : MonoBehaviour {
                 
                 //通知用
                 m_routeGauge.SetMyLine(m_myLine);
+                m_gaugeGO.GetComponent<DrawGauge>().SetMyLine(m_myLine, MAX_LINECOUNT);
                 m_alice.SetMyLine(m_myLine);
                 m_alice.OnPunyo();
             }
@@ -550,6 +550,7 @@ public class TouchLayer : MonoBehaviour {
 				m_myLine.AddPosition(hit);
 				m_myLine.SetNextPosition(hit);
 				m_routeGauge.UpdateGauge();
+				m_gaugeGO.GetComponent<DrawGauge>().UpdateGaugeLine();
                 
 				//制限回数を超えたらスイッチON
 				if (m_myLine.GetCount() >= MAX_LINECOUNT) {
