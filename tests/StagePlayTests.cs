@@ -1,4 +1,5 @@
 // J7 and J8: drawing from the heroine in Stage1, the run, walls, pickups, goal and clear.
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -23,6 +24,7 @@ public class StagePlayTests
     [Fact]
     public void ALineFromTheHeroineRunsInALoopAndOthersAreDropped()
     {
+        int from = Host.Lines.Count;
         Play("Stage1");
         Host.Down(4, 3);
         Assert.Null(Host.Find("MyLine"));
@@ -46,7 +48,7 @@ public class StagePlayTests
         Host.Down(0, 0);
         Host.Up();
         Host.Wait(1.5f);
-        Assert.Equal(2, Host.Lines.FindAll(l => l == "[scene] Stage1").Count);
+        Assert.Equal(2, Host.Lines.Skip(from).Count(l => l == "[scene] Stage1"));
     }
 
     [Fact]

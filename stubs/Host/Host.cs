@@ -26,7 +26,6 @@ public static class Host
     // Everything of the last run goes: objects, timers, singletons of the stand-ins stay as Unity's would.
     public static void Start(string scene)
     {
-        Lines.Clear();
         UnityEngine.Engine.sceneFile = name => Path.Combine(ScenesFolder, name + ".json");
         foreach (var go in UnityEngine.Engine.LiveObjects().Where(g => g.transform.parent == null)) go.keepOnLoad = false;
         UnityEngine.Engine.LoadScene(scene);
