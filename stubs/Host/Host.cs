@@ -23,11 +23,15 @@ public static class Host
 
     public static string ScenesFolder = Path.Combine(AppContext.BaseDirectory, "Scenes");
 
-    // Everything of the last run goes: objects, timers, singletons of the stand-ins stay as Unity's would.
+    // A new run: the objects, timers and input of an earlier run go.
     public static void Start(string scene)
     {
         UnityEngine.Engine.sceneFile = name => Path.Combine(ScenesFolder, name + ".json");
         foreach (var go in UnityEngine.Engine.LiveObjects().Where(g => g.transform.parent == null)) go.keepOnLoad = false;
+        UnityEngine.Engine.pendingLoad = null;
+        Time.timeScale = 1;
+        Input.buttonHeld = false;
+        quitRequested = false;
         UnityEngine.Engine.LoadScene(scene);
     }
 
