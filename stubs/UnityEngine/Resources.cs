@@ -103,7 +103,7 @@ namespace UnityEngine
         {
             if (types.TryGetValue(name, out var t)) return t;
             t = AppDomain.CurrentDomain.GetAssemblies().SelectMany(SafeTypes)
-                .FirstOrDefault(x => x.FullName == name || x.Name == name);
+                .FirstOrDefault(x => (x.FullName == name || x.Name == name) && typeof(Component).IsAssignableFrom(x));
             return types[name] = t;
         }
         static IEnumerable<Type> SafeTypes(Assembly a) { try { return a.GetTypes(); } catch { return new Type[0]; } }

@@ -56,7 +56,6 @@ public class iTween
         var args = new Hashtable();
         foreach (DictionaryEntry e in raw) args[e.Key.ToString().ToLowerInvariant()] = e.Value;
         if (!hooked) { hooked = true; Engine.FrameHooks += Step; }
-        if (kind != Kind.Value && kind != Kind.Shake) tweens.RemoveAll(t => t.target == (object)target && t.kind == kind);
         var ease = args["easetype"];
         tweens.Add(new Tween
         {
@@ -76,7 +75,12 @@ public class iTween
             if (!t.target) { tweens.Remove(t); continue; }
             if (!t.target.activeInHierarchy) continue;
             if (t.delay > 0) { t.delay -= Time.deltaTime; if (t.delay > 0) continue; }
-            if (!t.started) { t.started = true; Begin(t); }
+            if (!t.started)
+            {
+                // As iTween's conflict check: a tween replaces the running one of its kind when it starts, after its delay.
+                if (t.kind != Kind.Value && t.kind != Kind.Shake) tweens.RemoveAll(o => o.target == (object)t.target && o.kind == t.kind && o.started);
+                t.started = true; Begin(t);
+            }
             t.elapsed += Time.deltaTime;
             float p = t.time <= 0 ? 1 : Math.Min(1, t.elapsed / t.time);
             Apply(t, Ease(t.ease, p), p);
