@@ -91,6 +91,6 @@ public class EndingTests
         Host.Wait(0.5f);
         Assert.Contains("[lwf] stop _root", Host.Lines);
         Host.Wait(0.35f);
-        Assert.Equal("StageSelectScene", GameManager.Instance.SceneName);
+        Assert.Contains("[scene] StageSelectScene", Host.Lines);
     }
 }
