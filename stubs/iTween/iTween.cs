@@ -185,16 +185,13 @@ public class iTween
         if (to) Engine.SendMessage(to, method, value, false);
     }
 
-    // Alpha of sprites, renderers and texts of the object and its children.
+    // Alpha of renderers' materials (sprites' too, as iTween fades them) and texts of the object and its children.
     static IEnumerable<(Func<float> get, Action<float> set)> Alphas(GameObject go)
     {
         foreach (var c in go.GetComponentsInChildren<Component>(true))
         {
             switch (c)
             {
-                case SpriteRenderer sr:
-                    yield return (() => sr.color.a, a => sr.color = new Color(sr.color.r, sr.color.g, sr.color.b, a));
-                    break;
                 case Renderer r:
                     yield return (() => r.material.color.a, a => r.material.color = new Color(r.material.color.r, r.material.color.g, r.material.color.b, a));
                     break;
