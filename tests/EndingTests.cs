@@ -1,5 +1,6 @@
 // J18: the ending, the staff roll and The End back to the title. J19: the hole-down fall.
 using System;
+using System.Linq;
 using LWF;
 using UnityEngine;
 using UnityEngine.UI;
@@ -48,7 +49,7 @@ public class EndingTests
                 Assert.Equal(i <= names ? -11f : 0f, name.position.x, 3);
                 if (i <= names) Assert.Equal("name" + p + "-" + i, Sprite("TextPanel/Row" + i + "/Name"));
             }
-            Assert.Equal(0f, Host.Find("FadePanel").GetComponent<SpriteRenderer>().color.a, 3);
+            Assert.Equal(0f, Host.Find("FadePanel").GetComponent<SpriteRenderer>().material.color.a, 3);
         }
 
         WaitFor("TheEnd", 9);
@@ -67,16 +68,16 @@ public class EndingTests
     public void HoleDownFallPlaysItsSoundPosesAliceAndGoesToTheMap()
     {
         Game.NewDataFolder();
-        Host.Lines.Clear();
+        int from = Host.Lines.Count;
         Host.Start("HoleDown");
         var alice = Host.Find("Alice").GetComponent<LwfAlice>();
         var rabbit = Host.Find("Rabbit").GetComponent<LwfRabbit>();
         Host.Wait(0.3f);
         Assert.True(alice.enabled);
         Assert.Equal("slip", alice.lwf._root.label);
-        Assert.DoesNotContain("[audio] se07", Host.Lines);
+        Assert.DoesNotContain("[audio] se07", Host.Lines.Skip(from));
         Host.Wait(0.3f);
-        Assert.Contains("[audio] se07", Host.Lines);
+        Assert.Contains("[audio] se07", Host.Lines.Skip(from));
         Host.Wait(0.5f);
         Assert.Equal("burst", alice.lwf._root.label);
         Assert.Equal("watch", rabbit.lwf._root.label);
@@ -89,8 +90,8 @@ public class EndingTests
         Assert.Equal(0.5f, alice.lwf._root.alpha);
         Assert.Null(GameManager.Instance.SceneName);
         Host.Wait(0.5f);
-        Assert.Contains("[lwf] stop _root", Host.Lines);
+        Assert.Contains("[lwf] stop _root", Host.Lines.Skip(from));
         Host.Wait(0.35f);
-        Assert.Contains("[scene] StageSelectScene", Host.Lines);
+        Assert.Contains("[scene] StageSelectScene", Host.Lines.Skip(from));
     }
 }
