@@ -335,6 +335,11 @@ public class MyLine : MonoBehaviour {
 							break;
 						} else {
 							m_tutorial.GetComponent<Tutorial> ().OnGoal ();
+							// 鍵を取り忘れた場合はリセットさせる
+							if (m_tutorial.NeedToFindKey ()) {
+								m_layer.ShowGameClear ();
+								break;
+							}
 						}
 					}
 					//勝利

@@ -38,11 +38,20 @@ namespace UnityEngine
         public object argument;
     }
 
+    // A position key of the clip ({"time": t, "position": [x, y, z]}): while the animator is
+    // enabled the clip sets the local position, linear between keys, as a position curve does.
+    public class PositionKey
+    {
+        public float time;
+        public Vector3 position;
+    }
+
     public class Animator : Behaviour
     {
         public float speed = 1;
         public bool loop;
         public List<AnimationEvent> events = new List<AnimationEvent>();
+        public List<PositionKey> positions = new List<PositionKey>();
         internal float clock;
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public void SetBool(string name, bool value) => bools[name] = value;
@@ -50,7 +59,7 @@ namespace UnityEngine
 
         internal void Tick()
         {
-            if (!enabled || events.Count == 0) return;
+            if (!enabled || events.Count + positions.Count == 0) return;
             float from = clock;
             clock += Time.deltaTime * speed;
             foreach (var e in events.Where(e => e.time > from && e.time <= clock).ToList())
@@ -58,8 +67,17 @@ namespace UnityEngine
                 if (destroyed || !enabled) return;
                 Engine.SendMessage(gameObject, e.method, e.argument, true);
             }
-            float end = events.Max(e => e.time);
+            if (positions.Count > 0) transform.localPosition = PositionAt(clock);
+            float end = events.Select(e => e.time).Concat(positions.Select(k => k.time)).Max();
             if (loop && clock >= end && end > 0) clock -= end;
+        }
+        Vector3 PositionAt(float t)
+        {
+            int next = positions.FindIndex(k => k.time > t);
+            if (next <= 0) return positions[next < 0 ? positions.Count - 1 : 0].position;
+            var a = positions[next - 1];
+            var b = positions[next];
+            return Vector3.Lerp(a.position, b.position, (t - a.time) / (b.time - a.time));
         }
         internal override void AfterClone(Func<Object, Object> map) => events = events.ToList();
     }
