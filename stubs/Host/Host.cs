@@ -102,6 +102,7 @@ public static class Host
                 case TextMesh tm: sb.Append(" text=\"").Append(tm.text.Replace("\n", "\\n")).Append('"'); break;
                 case CanvasGroup cg: if (cg.alpha != 1) sb.Append(FormattableString.Invariant($" alpha={cg.alpha:0.##}")); break;
                 case Collider2D col: if (col.enabled) sb.Append(" ").Append(col.GetType().Name); break;
+                case ParticleEmitter pe: sb.Append(pe.emit ? " emit" : " emit(off)"); break;
                 case UnityEngine.UI.Button b: sb.Append(b.interactable ? " button" : " button(off)"); break;
                 case Renderer rd: if (rd.material.color.a != 1) sb.Append(FormattableString.Invariant($" alpha={rd.material.color.a:0.##}")); break;
             }
