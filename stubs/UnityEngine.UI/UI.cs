@@ -16,11 +16,6 @@ namespace UnityEngine.UI
         public FontStyle fontStyle = FontStyle.Normal;
     }
 
-    public class Image : Graphic
-    {
-        public Sprite sprite;
-    }
-
     public class Button : Behaviour
     {
         public class ButtonClickedEvent : UnityEvent { }

@@ -12,7 +12,7 @@ namespace UnityEngine
     {
         internal static readonly List<GameObject> objects = new List<GameObject>();
         static readonly List<(Object obj, float due)> destroys = new List<(Object, float)>();
-        static readonly List<(MonoBehaviour mb, string method, float due, float repeat)> invokes = new List<(MonoBehaviour, string, float, float)>();
+        static readonly List<(MonoBehaviour mb, string method, float due)> invokes = new List<(MonoBehaviour, string, float)>();
         static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static event Action FrameHooks;
         internal static string pendingLoad;
@@ -130,10 +130,8 @@ namespace UnityEngine
         }
 
         // ---- Invoke and coroutines ----
-        internal static void AddInvoke(MonoBehaviour mb, string method, float time, float repeat) =>
-            invokes.Add((mb, method, Time.time + time, repeat));
-        internal static void CancelInvoke(MonoBehaviour mb, string method) =>
-            invokes.RemoveAll(i => i.mb == (object)mb && (method == null || i.method == method));
+        internal static void AddInvoke(MonoBehaviour mb, string method, float time) =>
+            invokes.Add((mb, method, Time.time + time));
 
         internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
         {
@@ -143,7 +141,6 @@ namespace UnityEngine
             if (!co.done) coroutines.Add(co);
             return co;
         }
-        internal static void StopCoroutines(MonoBehaviour mb) => coroutines.RemoveAll(c => c.owner == (object)mb);
 
         static void Resume(Coroutine co)
         {
@@ -188,7 +185,6 @@ namespace UnityEngine
             go.transform.localPosition = src.localPosition;
             go.transform.localRotation = src.localRotation;
             go.transform.localScale = src.localScale;
-            if (src is RectTransform r) ((RectTransform)go.transform).sizeDelta = r.sizeDelta;
             if (parent != null) { go.transform.parentField = parent; parent.children.Add(go.transform); }
             foreach (var c in src.gameObject.components.Where(c => !(c is Transform)))
             {
@@ -279,8 +275,7 @@ namespace UnityEngine
                 if (inv.due > Time.time || !invokes.Contains(inv)) continue;
                 invokes.Remove(inv);
                 if (inv.mb.destroyed) continue;
-                if (inv.repeat >= 0) invokes.Add((inv.mb, inv.method, inv.due + inv.repeat, inv.repeat));
-                if (inv.mb.go.activeInHierarchy || inv.repeat < 0) Call(inv.mb, inv.method);
+                Call(inv.mb, inv.method);
             }
 
             foreach (var co in coroutines.ToList())

@@ -36,9 +36,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) => held.Contains(key);
         public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
-        public static bool GetMouseButton(int button) => button == 0 && buttonHeld;
-        public static bool GetMouseButtonDown(int button) => button == 0 && buttonDown;
-        public static bool GetMouseButtonUp(int button) => button == 0 && buttonUp;
 
         internal static void Press(KeyCode key) { held.Add(key); down.Add(key); }
         internal static void Release(KeyCode key) { if (held.Remove(key)) up.Add(key); }
@@ -118,7 +115,6 @@ namespace UnityEngine
     public static class Debug
     {
         public static void Log(object message) => Host.Report(message?.ToString() ?? "Null");
-        public static void LogWarning(object message) => Host.Report("[warning] " + message);
         public static void LogError(object message) => Host.Report("[error] " + message);
     }
 
