@@ -79,7 +79,6 @@ namespace UnityEngine
             var b = positions[next];
             return Vector3.Lerp(a.position, b.position, (t - a.time) / (b.time - a.time));
         }
-        internal override void AfterClone(Func<Object, Object> map) => events = events.ToList();
     }
 
     public class AudioClip : Object

@@ -259,7 +259,6 @@ namespace UnityEngine
         internal static void Step()
         {
             Time.Advance();
-            Input.BeginFrame();
             Physics2D.Step();
             Input.SendMouseEvents();
 

@@ -39,7 +39,6 @@ namespace UnityEngine
 
         internal static void Press(KeyCode key) { held.Add(key); down.Add(key); }
         internal static void Release(KeyCode key) { if (held.Remove(key)) up.Add(key); }
-        internal static void BeginFrame() { }
         internal static void EndFrame() { down.Clear(); up.Clear(); buttonDown = buttonUp = false; }
 
         // OnMouseDown to the enabled collider under the pointer nearest the camera, then
