@@ -104,9 +104,9 @@ public class SelectTouchLayer : MonoBehaviour {
 	}
 	
 	public void OnMouseUp() {
-		// A release that never passed the threshold stays a tap and leaves the coast state
-		// untouched.
-		if( m_moveCount > TOUCH_THRESHOLD) {
+		// A release after a drag that started (DragStart ran, here or from a stage node) coasts;
+		// a tap leaves the coast state untouched.
+		if( m_drag) {
 			m_drag = false;
 			m_autoScroll = true;
 		}

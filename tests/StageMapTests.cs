@@ -103,6 +103,16 @@ public class StageMapTests
         Assert.False(banner.transform.Find("Chapter1").gameObject.activeSelf);
         var panel = Host.Find("SelectTutorialCanvas/Chapter2");
         Assert.Equal(GameManager.Instance.GetTutorialText(50), panel.transform.Find("Text").GetComponent<UnityEngine.UI.Text>().text);
+
+        // The first drag of a visit begun on a stage node snaps too, and the banner comes back.
+        Map((1, 3));
+        var node = Node(2).transform.position;
+        Host.Down(node.x, node.y);
+        for (int i = 1; i <= 30; i++) Host.Move(node.x - i * 0.3f, node.y);
+        Host.Up();
+        Host.Wait(2);
+        Assert.Equal(-20.48f, Host.Find("SelectTouchLayer").transform.position.x, 2);
+        Assert.True(Host.Find("ChapterTitleCanvas/ChapterPanel").GetComponent<ChapterTitle>().isShow);
     }
 
     [Fact]
