@@ -124,12 +124,11 @@ public class DialogTests
         Assert.Contains("6", text);
         Host.Click(Next + "LineButton");
         Host.Click(Next + "TwitterButton");
-        Host.Click(Next + "FBButton");
+        Assert.Null(Host.Find(Next + "FBButton"));
         var lines = Host.Lines.Skip(from).ToList();
         Assert.Contains("[app] open url line://msg/text/?" + WWW.EscapeURL(text), lines);
         Assert.Contains("[share] twitter " + text, lines);
-        Assert.Contains("[share] facebook " + text, lines);
-        foreach (var type in new[] { "Line", "Twitter", "Facebook" })
+        foreach (var type in new[] { "Line", "Twitter" })
             Assert.Contains("[flurry] Social Message {Stage=6, type=" + type + "}", lines);
 
         Host.Click(Next + "NextButton");
