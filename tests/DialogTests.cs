@@ -1,4 +1,5 @@
-// J13-J15: the menu, the hint dialog and the clear dialog with sharing, in Stage6 (a stage with hints).
+// J13-J15 and J23: the menu with the banner, the hint dialog with the video, and the clear dialog
+// with sharing, in Stage6 (a stage with hints).
 using System;
 using System.Linq;
 using UnityEngine;
@@ -18,7 +19,6 @@ public class DialogTests
         return from;
     }
 
-    static string Text(string path) => Host.Find(path).GetComponent<Text>().text;
     static bool TouchOn() => Host.Find("TouchLayer").GetComponent<BoxCollider2D>().enabled;
 
     [Fact]
@@ -32,6 +32,7 @@ public class DialogTests
         Assert.True(TouchOn());
         Assert.Equal("[ads] banner hidden", Host.Lines.Last(l => l.StartsWith("[ads]")));
         Assert.Null(Host.Find("MenuDialogCanvas(Clone)"));
+        Assert.Single(Host.Lines, l => l.StartsWith("[ads] banner created"));
 
         Host.Key("Escape");
         Host.Frame();
@@ -41,7 +42,7 @@ public class DialogTests
         Host.Key("Escape");
         Assert.Null(Host.Click("MenuDialogCanvas(Clone)/MenuDialog/StageSelectButton"));
         Host.Wait(1);
-        Assert.True(TitleTests.Loaded(from, "StageSelectScene"));
+        Assert.True(Game.Loaded(from, "StageSelectScene"));
     }
 
     [Fact]
@@ -49,7 +50,7 @@ public class DialogTests
     {
         Play();
         Assert.Null(Host.Click("ButtonCanvas(Clone)/HintButton"));
-        Assert.Equal("10", Text(Hint + "HintPoint"));
+        Assert.Equal("10", Game.Text(Hint + "HintPoint"));
         Assert.True(Host.Find("HintDialogCanvas(Clone)/Tutorial").activeSelf);
         Assert.NotNull(Host.Click(Hint + "Hint2Button"));
         Assert.Null(Host.Click(Hint + "Hint1Button"));
@@ -63,8 +64,7 @@ public class DialogTests
         Assert.Null(Host.Click(Hint + "Hint2Button"));
         Host.Click("ButtonCanvas(Clone)/HintButton");
         Assert.Null(Host.Click(Hint + "Hint3Button"));
-        Game.Restart();
-        GameManager.Instance.Init();
+        Game.RestartAndInit();
         Assert.Equal(10 - 1 - 2 - 3, GameManager.Instance.HintPoint);
 
         // No points: the first hint stays shut.
@@ -78,38 +78,43 @@ public class DialogTests
     [Fact]
     public void AVideoAddsThreePointsThenTheButtonWaitsAMinute()
     {
-        Play();
+        int from = Play();
         Host.Click("ButtonCanvas(Clone)/HintButton");
         Assert.Null(Host.Click(Hint + "AdButton"));
+        Assert.Contains("[adcolony] playing video YOUR_ADCOLONY_ZONE_ID", Host.Lines.Skip(from));
         Host.Wait(1.2f);
-        Assert.Equal("13", Text(Hint + "HintPoint"));
+        Assert.Equal("13", Game.Text(Hint + "HintPoint"));
         Assert.NotNull(Host.Click(Hint + "AdButton"));
-        Assert.Matches("^Next video in 0 min 5[89] sec$", Text(Hint + "OutText"));
-        Game.Restart();
-        GameManager.Instance.Init();
+        Assert.Matches("^Next video in 0 min 5[89] sec$", Game.Text(Hint + "OutText"));
+        Game.RestartAndInit();
         Assert.Equal(13, GameManager.Instance.HintPoint);
         Assert.InRange((DateTime.Now - GameManager.Instance.LastAdTime).TotalSeconds, 0, 5);
 
         GameManager.Instance.LastAdTime = DateTime.Now.AddSeconds(-61);
         Host.Frame();
-        Assert.Equal("", Text(Hint + "OutText"));
+        Assert.Equal("", Game.Text(Hint + "OutText"));
         Assert.True(Host.Find(Hint + "AdButton").GetComponent<Button>().interactable);
 
         // The service has no video: the error text, and the button stays off.
         AdColony.Configure("", "");
         Host.Frame();
-        Assert.Equal(GameManager.Instance.GetTutorialText(38), Text(Hint + "OutText"));
+        Assert.Equal(GameManager.Instance.GetTutorialText(38), Game.Text(Hint + "OutText"));
         Assert.NotNull(Host.Click(Hint + "AdButton"));
+
+        // The video zone follows the language.
+        from = Game.WithLang("ja_JP.UTF-8", () =>
+        {
+            int start = Play();
+            Host.Click("ButtonCanvas(Clone)/HintButton");
+            Assert.Null(Host.Click("HintDialogCanvasJa(Clone)/HintDialog/AdButton"));
+            return start;
+        });
+        Assert.Contains("[adcolony] playing video YOUR_ADCOLONY_ZONE_ID_JP", Host.Lines.Skip(from));
     }
 
-    static int Clear(string forcedNext = "")
+    static int Clear()
     {
-        int from = Play();
-        Host.Find("TouchLayer").GetComponent<TouchLayer>().m_nextStageName = forcedNext;
-        Host.Down(-6, -3);
-        Host.Move(-5.5f, -2.5f);
-        Host.Move(-5, -2);
-        Host.Up();
+        int from = Game.Draw("Stage6", -5.5f, -1.2f, -5, -0.7f);
         Host.Wait(5);
         return from;
     }
@@ -118,10 +123,9 @@ public class DialogTests
     public void ClearDialogSharesAndOnlyItsFirstButtonActs()
     {
         int from = Clear();
-        Assert.Equal("2", Text(Next + "CoinNumber"));
-        Assert.Equal("6", Text(Next + "StageNumber"));
+        Assert.Equal("2", Game.Text(Next + "CoinNumber"));
+        Assert.Equal("6", Game.Text(Next + "StageNumber"));
         string text = GameManager.Instance.GetTutorialText(41).Replace("{STAGE}", "6");
-        Assert.Contains("6", text);
         Host.Click(Next + "LineButton");
         Host.Click(Next + "TwitterButton");
         Assert.Null(Host.Find(Next + "FBButton"));
@@ -135,13 +139,15 @@ public class DialogTests
         Host.Click(Next + "RetryButton");
         Host.Click(Next + "CloseButton");
         Host.Wait(1.5f);
-        Assert.Equal(1, Host.Lines.Skip(from).Count(l => l == "[scene] StageSelectScene" || l.StartsWith("[error] Level 'StageSelectScene'")));
+        Assert.Equal(1, Host.Lines.Skip(from).Count(l => l == "[scene] StageSelectScene"));
         Assert.Equal(1, Host.Lines.Skip(from).Count(l => l == "[scene] Stage6"));
 
-        from = Clear("Stage1");
+        // The last stage's scene names the ending as its next scene.
+        from = Game.Draw("Stage36", -5, -2, -4, -2, -2, -2);
+        Host.Wait(5);
         Host.Click(Next + "NextButton");
         Host.Wait(1.5f);
-        Assert.True(TitleTests.Loaded(from, "Stage1"));
-        Assert.False(TitleTests.Loaded(from, "StageSelectScene"));
+        Assert.True(Game.Loaded(from, "Ending"));
+        Assert.False(Game.Loaded(from, "StageSelectScene"));
     }
 }

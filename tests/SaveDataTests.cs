@@ -19,9 +19,7 @@ public class SaveDataTests
         gm.LastAdTime = seen;
         gm.WriteHintData();
 
-        Game.Restart();
-        gm = GameManager.Instance;
-        gm.Init();
+        gm = Game.RestartAndInit();
         Assert.Equal(2, gm.GetStageStar("Stage1"));
         Assert.Equal(GameManager.STAGE_READY, gm.GetStageStar("Stage2"));
         Assert.Equal(GameManager.STAGE_NULL, gm.GetStageStar("Stage3"));
@@ -41,9 +39,7 @@ public class SaveDataTests
         var bytes = File.ReadAllBytes(file);
         File.WriteAllBytes(file, bytes[..^1]);
 
-        Game.Restart();
-        gm = GameManager.Instance;
-        gm.Init();
+        gm = Game.RestartAndInit();
         Assert.Equal(3, gm.GetStageStar("Stage1"));
         Assert.Equal(GameManager.STAGE_NULL, gm.GetStageStar("Stage2"));
     }
@@ -61,16 +57,13 @@ public class SaveDataTests
         gm.ClearStageData("Stage1");
         gm.ClearHintData();
 
-        Game.Restart();
-        gm = GameManager.Instance;
-        gm.Init();
+        gm = Game.RestartAndInit();
         Assert.Equal(GameManager.STAGE_NULL, gm.GetStageStar("Stage1"));
         Assert.Equal(3, gm.GetStageStar("Stage2"));
         Assert.Equal(10, gm.HintPoint);
 
         gm.ClearPlayData();
-        Game.Restart();
-        GameManager.Instance.Init();
+        Game.RestartAndInit();
         Assert.Equal(0, GameManager.Instance.GetPlayStageCount());
     }
 }

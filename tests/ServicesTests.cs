@@ -1,4 +1,4 @@
-// J21-J23: sound and fades, analytics and ads, as TitleScene and the scripts set them up.
+// J21 and J22: sound and fades, and analytics, as TitleScene and the scripts set them up.
 using System;
 using System.Linq;
 using UnityEngine;
@@ -16,7 +16,7 @@ public class ServicesTests
         int reload = Host.Lines.Count;
         SingletonMonoBehaviour<FadeManager>.Instance.LoadLevel("", 0.5f);
         Host.Wait(0.3f);
-        Assert.False(TitleTests.Loaded(reload, "TitleScene"));
+        Assert.False(Game.Loaded(reload, "TitleScene"));
         Host.Wait(1f);
         Assert.Single(Host.Lines.Skip(reload), "[scene] TitleScene");
 
@@ -29,28 +29,5 @@ public class ServicesTests
         Assert.True(swipe());
         SoundManager.Instance.StopSE(7);
         Assert.False(swipe());
-    }
-
-    [Fact]
-    public void BannerIsMadeOnceAndVideoZoneFollowsLanguage()
-    {
-        int from = Host.Lines.Count;
-        AdmobManager.Instance.Show();
-        AdmobManager.Instance.Hide();
-        Assert.Equal(new[] { "[ads] banner shown", "[ads] banner hidden" }, Host.Lines.Skip(from).Where(l => l.StartsWith("[ads] banner s") || l.StartsWith("[ads] banner h")));
-        Assert.Single(Host.Lines, l => l.StartsWith("[ads] banner created"));
-
-        var old = Environment.GetEnvironmentVariable("LANG");
-        try
-        {
-            foreach (var (lang, zone) in new[] { ("ja_JP.UTF-8", "YOUR_ADCOLONY_ZONE_ID_JP"), ("en_US.UTF-8", "YOUR_ADCOLONY_ZONE_ID") })
-            {
-                Environment.SetEnvironmentVariable("LANG", lang);
-                AdColonyManager.Instance.Init();
-                Assert.True(AdColonyManager.Instance.PlayAVideo());
-                Assert.Equal("[adcolony] playing video " + zone, Host.Lines.Last());
-            }
-        }
-        finally { Environment.SetEnvironmentVariable("LANG", old); }
     }
 }

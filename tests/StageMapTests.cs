@@ -20,12 +20,7 @@ public class StageMapTests
         Game.Restart();
     }
 
-    static int Saved(string stage)
-    {
-        Game.Restart();
-        GameManager.Instance.Init();
-        return GameManager.Instance.GetStageStar(stage);
-    }
+    static int Saved(string stage) => Game.RestartAndInit().GetStageStar(stage);
 
     static GameObject Node(int n) => Host.Find("SelectTouchLayer/Area" + ((n - 1) / 5 + 1) + "/Stage" + n);
 
@@ -37,15 +32,12 @@ public class StageMapTests
         Host.Wait(1);
     }
 
-    static bool Loaded(int from, string scene) =>
-        Host.Lines.Skip(from).Any(l => l == "[scene] " + scene || l.StartsWith("[error] Level '" + scene + "'"));
-
     [Fact]
     public void APlayerWithNoSaveIsSentToStage1()
     {
         int from = Host.Lines.Count;
         Map();
-        Assert.True(Loaded(from, "Stage1"));
+        Assert.True(Game.Loaded(from, "Stage1"));
     }
 
     [Fact]
@@ -65,7 +57,7 @@ public class StageMapTests
         Host.Wait(1);
         Assert.DoesNotContain(Host.Lines.Skip(from), l => l.StartsWith("[scene]") || l.StartsWith("[error]"));
         Tap(2);
-        Assert.True(Loaded(from, "Stage2"));
+        Assert.True(Game.Loaded(from, "Stage2"));
     }
 
     [Fact]
@@ -84,7 +76,7 @@ public class StageMapTests
         int from = Host.Lines.Count;
         Host.Key("Escape");
         Host.Wait(1);
-        Assert.True(Loaded(from, "TitleScene"));
+        Assert.True(Game.Loaded(from, "TitleScene"));
     }
 
     [Fact]
@@ -118,17 +110,12 @@ public class StageMapTests
     [Fact]
     public void AfterStage1sClearTheHeroineWalksToStage2AndItIsSavedOpen()
     {
-        Game.NewDataFolder();
-        Host.Start("Stage1");
-        Host.Wait(1);
-        Host.Down(-6, -1.7f);
-        foreach (var x in new[] { -5f, -4, -2 }) Host.Move(x, -2);
-        Host.Up();
+        Game.Draw("Stage1", -5, -2, -4, -2, -2, -2);
         Host.Wait(5.5f);
         Assert.Null(Host.Click("NextDialogCanvas(Clone)/NextDialog/NextButton"));
         int from = Host.Lines.Count;
         Host.Wait(4);
-        Assert.True(Loaded(from, "StageSelectScene"));
+        Assert.True(Game.Loaded(from, "StageSelectScene"));
         Assert.Contains("[audio] se31", Host.Lines.Skip(from));
         var alice = Host.Find("SelectTouchLayer/Alice").transform.position;
         var stage2 = Node(2).transform.position;
@@ -143,7 +130,7 @@ public class StageMapTests
         int from = Host.Lines.Count;
         Assert.Null(Host.Click("DebugCanvas/" + button));
         Host.Wait(2);
-        Assert.True(Loaded(from, "StageSelectScene"));
+        Assert.True(Game.Loaded(from, "StageSelectScene"));
         return from;
     }
 
@@ -194,9 +181,7 @@ public class StageMapTests
         Host.Start("Stage30");
         Host.Wait(1);
         Assert.Null(Host.Click("DebugCanvas/DeleteHintInfoButton"));
-        Game.Restart();
-        GameManager.Instance.Init();
-        Assert.Equal(10, GameManager.Instance.HintPoint);
+        Assert.Equal(10, Game.RestartAndInit().HintPoint);
     }
 
     [Fact]

@@ -8,24 +8,13 @@ public class StageObjectsTests
 {
     static Vector3 LinePos => Host.Find("MyLine").transform.position;
 
-    // A fresh stage, then a line from the heroine at (-6, -2) through the points given, released.
-    static void Draw(string scene, params float[] xy)
-    {
-        Game.NewDataFolder();
-        Host.Start(scene);
-        Host.Wait(1);
-        Host.Down(-6, -1.7f);
-        for (int i = 0; i < xy.Length; i += 2) Host.Move(xy[i], xy[i + 1]);
-        Host.Up();
-    }
-
     static void Near(float x, float y, Vector3 p, float by = 0.25f) =>
         Assert.True(Math.Abs(p.x - x) < by && Math.Abs(p.y - y) < by, $"({x}, {y}) expected, at {p}");
 
     [Fact]
     public void MarkersWarpTurnMirrorAndSpeedTheLine()
     {
-        Draw("Stage2", -5, -2, -4, -2);
+        Game.Draw("Stage2", -5, -2, -4, -2);
         var gateB = Host.Find("WarpB").GetComponent<BoxCollider2D>();
         for (int i = 0; i < 60 && LinePos.x < -2.6f; i++) Host.Frame();
         Host.Frame();
@@ -36,21 +25,21 @@ public class StageObjectsTests
         Host.Wait(0.3f);
         Assert.True(gateB.enabled);
 
-        Draw("Stage2", -7, -2, -8, -2);
+        Game.Draw("Stage2", -7, -2, -8, -2);
         Host.Wait(0.3f);
         Assert.Null(Host.Find("FlipMark"));
         var p = LinePos;
         Host.Wait(0.2f);
         Near(-9, p.y + 1.2f, LinePos, 0.15f);
 
-        Draw("Stage2", -5, -1);
+        Game.Draw("Stage2", -5, -1);
         Host.Wait(0.5f);
         Assert.Null(Host.Find("ReverseY"));
         p = LinePos;
         Host.Wait(0.2f);
         Near(p.x + 0.85f, p.y - 0.85f, LinePos, 0.15f);
 
-        Draw("Stage2", -6, -3);
+        Game.Draw("Stage2", -6, -3);
         Host.Wait(0.4f);
         Assert.Equal(2, Host.Find("TouchLayer").GetComponent<TouchLayer>().m_moveSpeed);
         p = LinePos;
@@ -61,8 +50,7 @@ public class StageObjectsTests
     [Fact]
     public void EnemyChessPiecesAndStageoutOverEndTheRun()
     {
-        int from = Host.Lines.Count;
-        Draw("Stage3", -5, -1);
+        int from = Game.Draw("Stage3", -5, -1);
         Host.Wait(0.5f);
         Assert.NotNull(Host.Find("EffectDieLeft(Clone)"));
         Assert.False(Host.Find("Alice").activeSelf);
@@ -75,8 +63,7 @@ public class StageObjectsTests
         Host.Wait(1);
         Near(8.31f, 2.73f, Host.Find("Bishop").transform.position, 0.01f);
 
-        from = Host.Lines.Count;
-        Draw("Stage3", -7, -2, -8, -2);
+        from = Game.Draw("Stage3", -7, -2, -8, -2);
         Host.Wait(0.6f);
         Assert.Equal(TouchLayer.StageStatus.STAT_STAGEOUTOVER, Host.Find("TouchLayer").GetComponent<TouchLayer>().GetStatus());
         Assert.True(Host.Find("Alice").transform.localScale.x < 0.7f);
@@ -88,7 +75,7 @@ public class StageObjectsTests
     [Fact]
     public void TheSwitchOpensThenClosesItsGateAndTheHoleIsOpen()
     {
-        Draw("Stage4", -4, -2, -2, -2, -4, -2, -6, -2);
+        Game.Draw("Stage4", -4, -2, -2, -2, -4, -2, -6, -2);
         Assert.False(Host.Find("RabbitHole/Lock").activeSelf);
         var gate = Host.Find("Gate");
         Assert.True(gate.activeSelf);
@@ -101,10 +88,8 @@ public class StageObjectsTests
     [Fact]
     public void DressingMovesAndFollowsTheLanguage()
     {
-        string lang = Environment.GetEnvironmentVariable("LANG");
-        try
+        Game.WithLang("ja_JP.UTF-8", () =>
         {
-            Environment.SetEnvironmentVariable("LANG", "ja_JP.UTF-8");
             Game.NewDataFolder();
             Host.Start("Stage36");
             Host.Frame();
@@ -116,15 +101,16 @@ public class StageObjectsTests
             Assert.Equal(200, Host.Find("TitleCanvas/Title").transform.localPosition.y, 2);
             Host.Wait(1);
             Assert.InRange(Host.Find("Cloud").transform.position.x, 1.98f, 2f);
-
-            Environment.SetEnvironmentVariable("LANG", "en_US.UTF-8");
-            Game.Restart();
+            return 0;
+        });
+        Game.WithLang("en_US.UTF-8", () =>
+        {
             Host.Start("Stage36");
             Host.Frame();
             Assert.False(Host.Find("SignJa").activeSelf);
             Assert.True(Host.Find("SignOther").activeSelf);
             Assert.Equal("board_en", Host.Find("Board").GetComponent<SpriteRenderer>().sprite.name);
-        }
-        finally { Environment.SetEnvironmentVariable("LANG", lang); }
+            return 0;
+        });
     }
 }

@@ -12,14 +12,7 @@ public class StagePlayTests
         Host.Wait(1);
     }
 
-    static void DrawRight()
-    {
-        Host.Down(-6, -1.7f);
-        Host.Move(-5, -2);
-        Host.Move(-4, -2);
-        Host.Move(-2, -2);
-        Host.Up();
-    }
+    static void DrawRight() => Game.Draw("Stage1", -5, -2, -4, -2, -2, -2);
 
     [Fact]
     public void ALineFromTheHeroineRunsInALoopAndOthersAreDropped()
@@ -54,7 +47,6 @@ public class StagePlayTests
     [Fact]
     public void ARunTakingCoinsAndKeyToTheGoalClearsAndSaves()
     {
-        Play("Stage1");
         DrawRight();
         Host.Wait(1.2f);
         Assert.Null(Host.Find("Coin1"));
@@ -64,29 +56,23 @@ public class StagePlayTests
         Assert.Equal("2", Host.Find("NextDialogCanvas(Clone)/NextDialog/CoinNumber").GetComponent<UnityEngine.UI.Text>().text);
         Assert.True(Host.Find("NextDialogCanvas(Clone)/NextDialog/Star3").activeSelf);
 
-        Game.Restart();
-        GameManager.Instance.Init();
-        Assert.Equal(3, GameManager.Instance.GetStageStar("Stage1"));
-        Assert.Equal(GameManager.STAGE_READY, GameManager.Instance.GetStageStar("Stage2"));
+        var gm = Game.RestartAndInit();
+        Assert.Equal(3, gm.GetStageStar("Stage1"));
+        Assert.Equal(GameManager.STAGE_READY, gm.GetStageStar("Stage2"));
     }
 
     [Fact]
     public void AWallMirrorsXOrYByTheSideHit()
     {
-        Play("Stage1");
-        var ceiling = new GameObject("Ceiling") { tag = "Wall" };
-        ceiling.transform.position = new Vector3(-6, 1, 0);
-        ceiling.AddComponent<BoxCollider2D>().size = new Vector2(4, 1);
-        Host.Down(-6, -1.7f);
-        Host.Move(-6, -1.2f);
-        Host.Up();
+        // Stage6's ceiling spans x -2 to 8 at y 4.5; the line runs up and right into it.
+        Game.Draw("Stage6", -5.5f, -1.2f, -5, -0.7f);
         var line = Host.Find("MyLine").transform;
-        Host.Wait(1);
+        for (int i = 0; i < 300 && line.position.y < 4; i++) Host.Frame();
+        Host.Wait(0.4f);
         float y = line.position.y;
         Host.Wait(0.2f);
-        Assert.True(line.position.y < y, "after the ceiling the line runs down");
+        Assert.True(line.position.y < y, "after the ceiling the line runs down: " + line.position);
 
-        Play("Stage1");
         DrawRight();
         Host.Wait(1.6f);
         float x = Host.Find("MyLine").transform.position.x;

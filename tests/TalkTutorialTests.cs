@@ -6,9 +6,8 @@ using Xunit;
 
 public class TalkTutorialTests
 {
-    static string Text(string path) => Host.Find(path).GetComponent<Text>().text;
     static bool Shown(string path) => Host.Find(path)?.activeInHierarchy == true;
-    static string Comment(string name) => Shown("TutorialControl/" + name) ? Text("TutorialControl/" + name + "/TutorialComment") : null;
+    static string Comment(string name) => Shown("TutorialControl/" + name) ? Game.Text("TutorialControl/" + name + "/TutorialComment") : null;
     static TouchLayer.StageStatus Status() => Host.Find("TouchLayer").GetComponent<TouchLayer>().GetStatus();
 
     static void WaitFor(System.Func<bool> done, float seconds)
@@ -26,7 +25,7 @@ public class TalkTutorialTests
         Host.Wait(0.6f);
         Assert.Equal(TouchLayer.StageStatus.STAT_BEGIN, Status());
         Assert.True(Shown("TalkControl/Black"));
-        Assert.Equal("Rabbit", Text("TalkControl/Talk1/TalkRabbit(Clone)/Name"));
+        Assert.Equal("Rabbit", Game.Text("TalkControl/Talk1/TalkRabbit(Clone)/Name"));
         var comment = Host.Find("TalkControl/Talk1/TalkRabbit(Clone)/TalkComment").GetComponent<Text>();
         Assert.Equal("Oh dear! I have lost the key to my door!", comment.text);
         Assert.Equal(GameManager.Instance.EN_FONT_SIZE, comment.fontSize);
@@ -34,11 +33,11 @@ public class TalkTutorialTests
 
         Host.Click("TalkControl/Button");
         Host.Click("TalkControl/Button");
-        Assert.Equal("Don't worry, Mr. Rabbit.\nI will find it for you!", Text("TalkControl/Talk2/TalkAlice(Clone)/TalkComment"));
+        Assert.Equal("Don't worry, Mr. Rabbit.\nI will find it for you!", Game.Text("TalkControl/Talk2/TalkAlice(Clone)/TalkComment"));
         Assert.False(Shown("TalkControl/Talk3"));
         Host.Wait(0.2f);
         Host.Click("TalkControl/Button");
-        Assert.Equal("Alice", Text("TalkControl/Talk2/TalkAlice(Clone)/Name"));
+        Assert.Equal("Alice", Game.Text("TalkControl/Talk2/TalkAlice(Clone)/Name"));
         Assert.True(Shown("TalkControl/Talk3/TalkRabbit(Clone)"));
         Host.Wait(0.2f);
         Host.Click("TalkControl/Button");
@@ -47,7 +46,7 @@ public class TalkTutorialTests
         Host.Wait(0.2f);
         Assert.Equal(TouchLayer.StageStatus.STAT_PLAY, Status());
         Assert.False(Shown("TalkControl"));
-        Assert.Equal("Take the keys, then run to the goal!", Text("AfterTalkComment/TutorialComment"));
+        Assert.Equal("Take the keys, then run to the goal!", Game.Text("AfterTalkComment/TutorialComment"));
         Assert.True(Shown("AfterTalkComment"));
 
         Host.Wait(0.5f);

@@ -1,5 +1,4 @@
 // J2-J4: master tables by language, the title screen and the prologue, played from TitleScene.
-using System;
 using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
@@ -7,10 +6,6 @@ using Xunit;
 
 public class TitleTests
 {
-    // A scene load asked for: loaded, or Unity's error for a scene not in this build.
-    internal static bool Loaded(int from, string scene) =>
-        Host.Lines.Skip(from).Any(l => l == "[scene] " + scene || l.StartsWith("[error] Level '" + scene + "'"));
-
     // A new player's first start of the program, at the title.
     internal static int StartTitle()
     {
@@ -22,21 +17,12 @@ public class TitleTests
         return from;
     }
 
-    static T WithLang<T>(string lang, Func<T> run)
-    {
-        var old = Environment.GetEnvironmentVariable("LANG");
-        Environment.SetEnvironmentVariable("LANG", lang);
-        Game.Restart();
-        try { return run(); }
-        finally { Environment.SetEnvironmentVariable("LANG", old); Game.Restart(); }
-    }
-
     [Fact]
     public void TablesFollowTheSystemLanguage()
     {
-        Assert.Equal("そこへ懐中時計をもった\n白うさぎが走ってきた！", WithLang("ja_JP.UTF-8", () => GameManager.Instance.GetTutorialText(2)));
-        Assert.Equal("这时，一只拿着怀表的\n白兔跑了过去！", WithLang("zh_CN.UTF-8", () => GameManager.Instance.GetTutorialText(2)));
-        var en = WithLang("en_US.UTF-8", () => GameManager.Instance);
+        Assert.Equal("そこへ懐中時計をもった\n白うさぎが走ってきた！", Game.WithLang("ja_JP.UTF-8", () => GameManager.Instance.GetTutorialText(2)));
+        Assert.Equal("这时，一只拿着怀表的\n白兔跑了过去！", Game.WithLang("zh_CN.UTF-8", () => GameManager.Instance.GetTutorialText(2)));
+        var en = Game.WithLang("en_US.UTF-8", () => GameManager.Instance);
         Assert.Equal("Would you rate this game?\nIt helps us a lot.", en.GetDialogText(2));
         Assert.Equal("Stage1", en.GetStageNameByIndex(1));
         Assert.Equal(9, en.GetNeededStarsByArea(2));
@@ -65,13 +51,13 @@ public class TitleTests
         Assert.Contains("[playgames] signed out", Host.Lines.Skip(from));
         Host.Click("TitleCanvas/StartButton");
         Host.Wait(1.5f);
-        Assert.True(Loaded(from, "StageSelectScene"));
+        Assert.True(Game.Loaded(from, "StageSelectScene"));
     }
 
     [Fact]
     public void EscapeOpensAndClosesTheExitDialogAndExitQuits()
     {
-        WithLang("ja_JP.UTF-8", () =>
+        Game.WithLang("ja_JP.UTF-8", () =>
         {
             int from = StartTitle();
             Host.Key("Escape");
@@ -89,7 +75,7 @@ public class TitleTests
     [Fact]
     public void PrologueShowsTableTextsAndFastForwardsWhileHeld()
     {
-        WithLang("ja_JP.UTF-8", () =>
+        Game.WithLang("ja_JP.UTF-8", () =>
         {
             int from = StartTitle();
             Host.Click("TitleCanvas/StartButton");
@@ -109,7 +95,7 @@ public class TitleTests
             Host.Up();
             Host.Wait(1f);
             Assert.Equal(1f, Time.timeScale);
-            Assert.True(Loaded(from, "Stage1"));
+            Assert.True(Game.Loaded(from, "Stage1"));
             return 0;
         });
     }
