@@ -36,13 +36,16 @@ public class EndingTests
         Host.Wait(3);
         for (int phase = 1; phase <= 12; phase++)
         {
-            if (phase > 1) Host.Wait(9);
+            // Held down, the pointer plays the roll five times faster: 9 seconds in 1.8.
+            if (phase > 1) { Host.Down(-11, 0); Host.Wait(1.78f); Host.Up(); }
             string p = phase.ToString("00");
             int names = (phase - 1) % 5 + 1;
             Assert.Equal("title" + p, Sprite("TextPanel/Title"));
             Assert.Equal("ch" + p, Sprite("BackImage"));
             Assert.Equal("base" + p, Sprite("BaseImage"));
             Assert.Equal(0.4f * (names - 1), At("TextPanel").localPosition.y, 3);
+            Assert.InRange(At("BackImage").position.x, -8f, -5f);
+            Assert.InRange(At("BaseImage").position.x, -24f, -16f);
             for (int i = 1; i <= 5; i++)
             {
                 var name = At("TextPanel/Row" + i + "/Name");

@@ -74,7 +74,7 @@ public class iTween
             if (!tweens.Contains(t)) continue;
             if (!t.target) { tweens.Remove(t); continue; }
             if (!t.target.activeInHierarchy) continue;
-            if (t.delay > 0) { t.delay -= Time.deltaTime; if (t.delay > 0) continue; }
+            if (t.delay > 0) { t.delay -= Time.deltaTime; continue; }
             if (!t.started)
             {
                 // A new tween replaces the running one of its kind when it starts, after its delay.
