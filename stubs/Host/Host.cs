@@ -108,6 +108,12 @@ public static class Host
                 case Collider2D col: if (col.enabled) sb.Append(" ").Append(col.GetType().Name); break;
                 case ParticleEmitter pe: sb.Append(pe.emit ? " emit" : " emit(off)"); break;
                 case UnityEngine.UI.Button b: sb.Append(b.interactable ? " button" : " button(off)"); break;
+                case LWF.LWFObject lo when lo.lwf != null:
+                    // The label each movie last played: _root's as movie=, _root.face's as face=.
+                    foreach (var m in lo.lwf.movies.Where(m => m.Value.label != null))
+                        sb.Append(m.Key == "_root" ? " movie=" : " " + m.Key.Substring(m.Key.LastIndexOf('.') + 1) + "=").Append(m.Value.label);
+                    if (lo.lwf._root.alpha != 1) sb.Append(FormattableString.Invariant($" alpha={lo.lwf._root.alpha:0.##}"));
+                    break;
                 case Renderer rd: if (rd.material.color.a != 1) sb.Append(FormattableString.Invariant($" alpha={rd.material.color.a:0.##}")); break;
             }
         }

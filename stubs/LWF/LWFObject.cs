@@ -14,7 +14,7 @@ namespace LWF
 
     public class LWF
     {
-        readonly Dictionary<string, Movie> movies = new Dictionary<string, Movie> { ["_root"] = new Movie() };
+        internal readonly Dictionary<string, Movie> movies = new Dictionary<string, Movie> { ["_root"] = new Movie() };
         public Movie _root => movies["_root"];
         public bool stopped;
         public Movie SearchMovieInstance(string name)
