@@ -3,7 +3,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-public enum ADCVideoZoneType { None, Interstitial, V4VC }
+public enum ADCVideoZoneType { }
 
 public static class AdColony
 {

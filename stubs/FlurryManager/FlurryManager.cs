@@ -8,7 +8,6 @@ public class FlurryManager : MonoBehaviour
 {
     public static FlurryManager instance;
     public string apiKey_Android = "";
-    public string apiKey_iOS = "";
 
     void Awake()
     {

@@ -11,22 +11,19 @@ using UnityEngine;
 public static class Host
 {
     public static readonly List<string> Lines = new List<string>();
-    public static Action<string> Output = Console.WriteLine;
     internal static bool quitRequested;
     public static bool QuitRequested => quitRequested;
 
     public static void Report(string line)
     {
         Lines.Add(line);
-        Output?.Invoke(line);
+        Console.WriteLine(line);
     }
-
-    public static string ScenesFolder = Path.Combine(AppContext.BaseDirectory, "Scenes");
 
     // A new run: the objects, timers and input of an earlier run go.
     public static void Start(string scene)
     {
-        UnityEngine.Engine.sceneFile = name => Path.Combine(ScenesFolder, name + ".json");
+        UnityEngine.Engine.sceneFile = name => Path.Combine(AppContext.BaseDirectory, "Scenes", name + ".json");
         foreach (var go in UnityEngine.Engine.LiveObjects().Where(g => g.transform.parent == null)) go.keepOnLoad = false;
         UnityEngine.Engine.pendingLoad = null;
         Time.timeScale = 1;
@@ -55,8 +52,7 @@ public static class Host
 
     public static string Click(string path)
     {
-        var go = UnityEngine.Engine.LiveObjects().FirstOrDefault(g => g.transform.Path() == path && !g.destroyed)
-                 ?? GameObject.Find(path);
+        var go = Find(path);
         string why = go == null ? "no object " + path
             : !go.activeInHierarchy ? path + " is not active"
             : go.GetComponent<UnityEngine.UI.Button>() is var b && b == null ? path + " has no Button"

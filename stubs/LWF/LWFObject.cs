@@ -16,13 +16,12 @@ namespace LWF
     {
         internal readonly Dictionary<string, Movie> movies = new Dictionary<string, Movie> { ["_root"] = new Movie() };
         public Movie _root => movies["_root"];
-        public bool stopped;
         public Movie SearchMovieInstance(string name)
         {
             if (!movies.TryGetValue(name, out var m)) movies[name] = m = new Movie();
             return m;
         }
-        public void StopMovie(string name) { stopped = true; Host.Report("[lwf] stop " + name); }
+        public void StopMovie(string name) => Host.Report("[lwf] stop " + name);
     }
 
     public class LWFObject : MonoBehaviour

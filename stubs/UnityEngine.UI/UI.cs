@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.UI: Text and Button keep their values; a Button's onClick runs its
-// persistent calls and listeners when the host clicks it. Nothing is drawn.
+// persistent calls when the host clicks it. Nothing is drawn.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI

@@ -30,7 +30,7 @@ namespace UnityEngine
     }
 
     // The clip is a list of events (time, method, optional argument) sent to the object's
-    // scripts as scaled time passes, times speed; "loop" restarts it at its last event.
+    // scripts as scaled time passes, times speed.
     public class AnimationEvent
     {
         public float time;
@@ -49,13 +49,11 @@ namespace UnityEngine
     public class Animator : Behaviour
     {
         public float speed = 1;
-        public bool loop;
         public List<AnimationEvent> events = new List<AnimationEvent>();
         public List<PositionKey> positions = new List<PositionKey>();
         internal float clock;
         readonly Dictionary<string, bool> bools = new Dictionary<string, bool>();
         public void SetBool(string name, bool value) => bools[name] = value;
-        public bool GetBool(string name) => bools.TryGetValue(name, out var v) && v;
 
         internal void Tick()
         {
@@ -68,8 +66,6 @@ namespace UnityEngine
                 Engine.SendMessage(gameObject, e.method, e.argument, true);
             }
             if (positions.Count > 0) transform.localPosition = PositionAt(clock);
-            float end = events.Select(e => e.time).Concat(positions.Select(k => k.time)).Max();
-            if (loop && clock >= end && end > 0) clock -= end;
         }
         Vector3 PositionAt(float t)
         {
@@ -136,7 +132,6 @@ namespace UnityEngine
     public class ParticleEmitter : Component
     {
         public bool emit = true;
-        public bool enabled = true;
     }
 
     public class TextMesh : Component
@@ -148,7 +143,6 @@ namespace UnityEngine
     public class CanvasGroup : Component
     {
         public float alpha = 1;
-        public bool interactable = true;
     }
 
     public class TextAsset : Object
@@ -156,7 +150,7 @@ namespace UnityEngine
         public string text { get; internal set; }
     }
 
-    public enum TextureFormat { RGB24, ARGB32 }
+    public enum TextureFormat { RGB24 }
 
     public class Texture2D : Object
     {

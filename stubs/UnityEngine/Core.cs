@@ -50,7 +50,6 @@ namespace UnityEngine
         public int layer;
         public Transform transform { get; internal set; }
 
-        public GameObject() : this("New Game Object") { }
         public GameObject(string name) : this(name, false) { }
         internal GameObject(string name, bool template, bool rect = false)
         {
@@ -84,8 +83,6 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component => (T)Engine.AddComponent(this, typeof(T));
 
-        public void SendMessage(string methodName, object value = null) => Engine.SendMessage(this, methodName, value, true);
-
         public static GameObject Find(string name)
         {
             if (name.Contains('/'))
@@ -116,7 +113,6 @@ namespace UnityEngine
         public Component GetComponent(Type type) => go.GetComponent(type);
         public T GetComponentInChildren<T>() => go.GetComponentInChildren<T>();
         public T[] GetComponentsInChildren<T>(bool includeInactive = false) => go.GetComponentsInChildren<T>(includeInactive);
-        public void SendMessage(string methodName, object value = null) => go.SendMessage(methodName, value);
         public Collider2D collider2D => GetComponent<Collider2D>();
         public Renderer renderer => GetComponent<Renderer>();
 
@@ -126,33 +122,14 @@ namespace UnityEngine
 
     public class Behaviour : Component
     {
-        bool m_enabled = true;
-        public bool enabled
-        {
-            get => m_enabled;
-            set
-            {
-                if (m_enabled == value) return;
-                m_enabled = value;
-                if (this is MonoBehaviour mb && mb.awoken && go.activeInHierarchy)
-                    Engine.Call(mb, value ? "OnEnable" : "OnDisable");
-            }
-        }
+        public bool enabled = true;
     }
 
     public class Coroutine
     {
-        internal readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
+        internal IEnumerator routine;
         internal MonoBehaviour owner;
-        internal float waitUntil;
-        internal Coroutine waitFor;
         internal bool done;
-    }
-
-    public class WaitForSeconds
-    {
-        internal readonly float seconds;
-        public WaitForSeconds(float seconds) { this.seconds = seconds; }
     }
 
     public class MonoBehaviour : Behaviour
@@ -200,8 +177,7 @@ namespace UnityEngine
             get => parentField == null ? localRotation : parentField.rotation * localRotation;
             set => localRotation = parentField == null ? value : parentField.rotation.inverse * value;
         }
-        public Vector3 eulerAngles { get => rotation.eulerAngles; set => rotation = Quaternion.Euler(value); }
-        public Vector3 localEulerAngles { get => localRotation.eulerAngles; set => localRotation = Quaternion.Euler(value); }
+        public Vector3 eulerAngles => rotation.eulerAngles;
         public Vector3 position
         {
             get => parentField == null ? localPosition : parentField.TransformPoint(localPosition);

@@ -40,8 +40,7 @@ namespace UnityEngine
             var ps = m.GetParameters();
             try
             {
-                var result = m.Invoke(target, ps.Length == 0 ? null : new[] { hasArg || arg != null ? Convert(arg, ps[0].ParameterType) : DefaultFor(ps[0]) });
-                if (result is IEnumerator e && target is MonoBehaviour mb) StartCoroutine(mb, e);
+                m.Invoke(target, ps.Length == 0 ? null : new[] { hasArg || arg != null ? Convert(arg, ps[0].ParameterType) : DefaultFor(ps[0]) });
             }
             catch (Exception ex) { LogException(ex, target.GetType().Name + "." + name); }
             return true;
@@ -80,7 +79,6 @@ namespace UnityEngine
                 {
                     if (mb.destroyed || !t.gameObject.activeInHierarchy) continue;
                     if (!mb.awoken) { mb.awoken = true; Call(mb, "Awake"); }
-                    if (mb.enabled && !mb.destroyed) Call(mb, "OnEnable");
                 }
             }
         }
@@ -94,7 +92,6 @@ namespace UnityEngine
             {
                 mb.awoken = true;
                 Call(mb, "Awake");
-                if (mb.enabled) Call(mb, "OnEnable");
             }
             return c;
         }
@@ -112,8 +109,6 @@ namespace UnityEngine
             {
                 foreach (var t in go.transform.SelfAndDescendants().ToList())
                 {
-                    foreach (var mb in t.gameObject.components.OfType<MonoBehaviour>().ToList())
-                        if (mb.awoken && !mb.destroyed) Call(mb, "OnDestroy");
                     foreach (var c in t.gameObject.components) c.destroyed = true;
                     t.gameObject.destroyed = true;
                 }
@@ -122,7 +117,6 @@ namespace UnityEngine
             }
             else if (obj is Component c)
             {
-                if (c is MonoBehaviour mb && mb.awoken) Call(mb, "OnDestroy");
                 c.destroyed = true;
                 c.go.components.Remove(c);
             }
@@ -135,8 +129,7 @@ namespace UnityEngine
 
         internal static Coroutine StartCoroutine(MonoBehaviour mb, IEnumerator routine)
         {
-            var co = new Coroutine { owner = mb };
-            co.stack.Push(routine);
+            var co = new Coroutine { owner = mb, routine = routine };
             Resume(co);
             if (!co.done) coroutines.Add(co);
             return co;
@@ -144,19 +137,8 @@ namespace UnityEngine
 
         static void Resume(Coroutine co)
         {
-            while (co.stack.Count > 0)
-            {
-                bool more;
-                try { more = co.stack.Peek().MoveNext(); }
-                catch (Exception ex) { LogException(ex, co.owner.GetType().Name); co.done = true; return; }
-                if (!more) { co.stack.Pop(); continue; }
-                var y = co.stack.Peek().Current;
-                if (y is WaitForSeconds w) co.waitUntil = Time.time + w.seconds;
-                else if (y is IEnumerator inner) { co.stack.Push(inner); continue; }
-                else if (y is Coroutine other) { co.waitFor = other; }
-                return;
-            }
-            co.done = true;
+            try { co.done = !co.routine.MoveNext(); }
+            catch (Exception ex) { LogException(ex, co.owner.GetType().Name); co.done = true; }
         }
 
         // ---- instantiate ----
@@ -209,7 +191,6 @@ namespace UnityEngine
                 {
                     if (f.IsInitOnly || f.IsLiteral) continue;
                     if (!IsEngineType(t) && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    if (f.GetCustomAttribute<NonSerializedAttribute>() != null) continue;
                     f.SetValue(dst, CopyValue(f.GetValue(src), map, IsEngineType(t)));
                 }
             }
@@ -224,7 +205,7 @@ namespace UnityEngine
                 case null: return null;
                 case Object o: return map(o);
                 case string _: return v;
-                case UnityEngine.Events.UnityEventBase ev: return ev.CloneWith(map);
+                case UnityEngine.Events.UnityEvent ev: return ev.CloneWith(map);
                 case Array a:
                     var na = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
                     for (int i = 0; i < a.Length; i++) na.SetValue(CopyValue(a.GetValue(i), map, engine), i);
@@ -280,8 +261,6 @@ namespace UnityEngine
             foreach (var co in coroutines.ToList())
             {
                 if (co.owner.destroyed || !co.owner.go.activeInHierarchy) { coroutines.Remove(co); continue; }
-                if (co.waitUntil > Time.time || (co.waitFor != null && !co.waitFor.done)) continue;
-                co.waitFor = null;
                 Resume(co);
                 if (co.done) coroutines.Remove(co);
             }

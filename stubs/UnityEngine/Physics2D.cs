@@ -10,21 +10,15 @@ namespace UnityEngine
     {
         public Vector3 center, extents;
         public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size / 2; }
-        public Vector3 size => extents * 2;
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
     }
 
-    public class Rigidbody2D : Component
-    {
-        public bool isKinematic;
-        public float gravityScale = 1;
-    }
+    public class Rigidbody2D : Component { }
 
     public abstract class Collider2D : Behaviour
     {
         public Vector2 offset;
-        public bool isTrigger;
         internal Vector2 Center => (Vector2)transform.TransformPoint(offset);
         internal Vector2 Scale { get { var s = transform.lossyScale; return new Vector2(Math.Abs(s.x), Math.Abs(s.y)); } }
         public abstract Bounds bounds { get; }

@@ -22,24 +22,23 @@ namespace UnityEngine
         }
     }
 
-    public enum KeyCode { None, Escape, Home, Menu, Return, Space }
+    public enum KeyCode { None, Escape, Home, Menu }
 
     public static class Input
     {
         internal static Vector3 pointer;
         internal static bool buttonHeld, buttonDown, buttonUp;
-        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), down = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
+        static readonly HashSet<KeyCode> held = new HashSet<KeyCode>(), up = new HashSet<KeyCode>();
         static GameObject mouseTarget;
 
         public static Vector3 mousePosition => pointer;
         public static int touchCount => buttonHeld ? 1 : 0;
         public static bool GetKey(KeyCode key) => held.Contains(key);
-        public static bool GetKeyDown(KeyCode key) => down.Contains(key);
         public static bool GetKeyUp(KeyCode key) => up.Contains(key);
 
-        internal static void Press(KeyCode key) { held.Add(key); down.Add(key); }
+        internal static void Press(KeyCode key) => held.Add(key);
         internal static void Release(KeyCode key) { if (held.Remove(key)) up.Add(key); }
-        internal static void EndFrame() { down.Clear(); up.Clear(); buttonDown = buttonUp = false; }
+        internal static void EndFrame() { up.Clear(); buttonDown = buttonUp = false; }
 
         // OnMouseDown to the enabled collider under the pointer nearest the camera, then
         // OnMouseDrag while held and OnMouseUp on release, to the same object.
@@ -67,9 +66,9 @@ namespace UnityEngine
         }
     }
 
-    public enum RuntimePlatform { WindowsPlayer, OSXPlayer, LinuxPlayer, IPhonePlayer, Android }
-    public enum SystemLanguage { English, Japanese, Chinese, ChineseSimplified, ChineseTraditional }
-    public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
+    public enum RuntimePlatform { LinuxPlayer, IPhonePlayer, Android }
+    public enum SystemLanguage { English, Japanese, Chinese, ChineseTraditional }
+    public enum FontStyle { Normal, Bold }
 
     public static class Application
     {

@@ -141,24 +141,18 @@ namespace UnityEngine
             if (type == typeof(string)) return v.GetString();
             if (type == typeof(int)) return v.GetInt32();
             if (type == typeof(float)) return v.GetSingle();
-            if (type == typeof(double)) return v.GetDouble();
             if (type == typeof(bool)) return v.GetBoolean();
-            if (type == typeof(long)) return v.GetInt64();
             if (type.IsEnum) return v.ValueKind == JsonValueKind.String ? Enum.Parse(type, v.GetString()) : Enum.ToObject(type, v.GetInt32());
             if (type == typeof(Vector2)) return new Vector2(F(v, 0), F(v, 1));
             if (type == typeof(Vector3)) return new Vector3(F(v, 0), F(v, 1), F(v, 2));
-            if (type == typeof(Vector4)) return new Vector4(F(v, 0), F(v, 1), F(v, 2), F(v, 3));
             if (type == typeof(Color)) return new Color(F(v, 0), F(v, 1), F(v, 2), v.GetArrayLength() > 3 ? F(v, 3) : 1);
-            if (type == typeof(Quaternion)) return Quaternion.Euler(F(v, 0), F(v, 1), F(v, 2));
             if (type == typeof(Sprite)) return new Sprite(v.GetString());
-            if (type == typeof(AudioClip))
-                return v.ValueKind == JsonValueKind.String ? new AudioClip(v.GetString())
-                    : new AudioClip(v[0].GetString()) { length = v[1].GetSingle() };
+            if (type == typeof(AudioClip)) return new AudioClip(v.GetString());
             if (type == typeof(AnimationEvent))
                 return new AnimationEvent { time = v[0].GetSingle(), method = v[1].GetString(), argument = v.GetArrayLength() > 2 ? Plain(v[2]) : null };
-            if (typeof(UnityEventBase).IsAssignableFrom(type))
+            if (typeof(UnityEvent).IsAssignableFrom(type))
             {
-                var ev = (UnityEventBase)Activator.CreateInstance(type);
+                var ev = (UnityEvent)Activator.CreateInstance(type);
                 foreach (var call in v.EnumerateArray()) ev.AddPersistent(Persistent(call.GetString(), owner, ctx));
                 return ev;
             }
@@ -211,9 +205,9 @@ namespace UnityEngine
         }
 
         // "Type.Method" on the object holding the event, or "@Path:Type.Method" on another.
-        static UnityEventBase.Call Persistent(string spec, GameObject owner, Context ctx)
+        static UnityEvent.Call Persistent(string spec, GameObject owner, Context ctx)
         {
-            var call = new UnityEventBase.Call();
+            var call = new UnityEvent.Call();
             var at = spec.IndexOf(':');
             var typeAndMethod = at >= 0 ? spec.Substring(at + 1) : spec;
             var dot = typeAndMethod.LastIndexOf('.');

@@ -12,8 +12,7 @@ public class iTween
 {
     public enum EaseType
     {
-        linear, easeInQuad, easeOutQuad, easeInOutQuad, easeInCubic, easeOutCubic, easeInOutCubic,
-        easeInSine, easeOutSine, easeInOutSine, easeOutExpo, easeOutElastic
+        linear, easeOutQuad, easeInOutQuad, easeOutCubic, easeInOutCubic, easeInOutSine, easeOutExpo, easeOutElastic
     }
 
     enum Kind { Move, Scale, Rotate, Fade, Shake, Value }
@@ -106,9 +105,9 @@ public class iTween
             case Kind.Move:
             case Kind.Shake:
                 t.from = t.local ? tr.localPosition : tr.position;
-                t.to = a["position"] is Transform pt ? pt.position : a["position"] is Vector3 pv ? pv : t.from;
+                t.to = a["position"] is Vector3 pv ? pv : t.from;
                 if (a.ContainsKey("__by"))
-                    t.to = t.from + (a["amount"] is Vector3 amount ? amount : new Vector3(Get(a, "x", 0), Get(a, "y", 0), Get(a, "z", 0)));
+                    t.to = t.from + new Vector3(Get(a, "x", 0), Get(a, "y", 0), Get(a, "z", 0));
                 else if (t.kind == Kind.Move)
                     t.to = new Vector3(Get(a, "x", t.to.x), Get(a, "y", t.to.y), Get(a, "z", t.to.z));
                 break;
@@ -118,13 +117,12 @@ public class iTween
                 t.to = new Vector3(Get(a, "x", t.to.x), Get(a, "y", t.to.y), Get(a, "z", t.to.z));
                 break;
             case Kind.Rotate:
-                t.from = t.local ? tr.localEulerAngles : tr.eulerAngles;
-                t.to = a["rotation"] is Vector3 rv ? rv : t.from;
-                t.to = new Vector3(Get(a, "x", t.to.x), Get(a, "y", t.to.y), Get(a, "z", t.to.z));
+                t.from = tr.eulerAngles;
+                t.to = new Vector3(Get(a, "x", t.from.x), Get(a, "y", t.from.y), Get(a, "z", t.from.z));
                 break;
             case Kind.Fade:
                 t.from = new Vector3(Alphas(t.target).Select(x => x.get()).DefaultIfEmpty(1).First(), 0, 0);
-                t.to = new Vector3(Get(a, "alpha", Get(a, "amount", 0)), 0, 0);
+                t.to = new Vector3(Get(a, "alpha", 0), 0, 0);
                 break;
             case Kind.Value:
                 if (a["from"] is Vector3 fv) { t.from = fv; t.to = (Vector3)a["to"]; }
@@ -161,7 +159,7 @@ public class iTween
                 tr.localScale = v;
                 break;
             case Kind.Rotate:
-                if (t.local) tr.localRotation = Quaternion.Euler(v); else tr.rotation = Quaternion.Euler(v);
+                tr.rotation = Quaternion.Euler(v);
                 break;
             case Kind.Fade:
                 foreach (var x in Alphas(t.target)) x.set(v.x);
@@ -189,38 +187,21 @@ public class iTween
         if (to) Engine.SendMessage(to, method, value, false);
     }
 
-    // Alpha of renderers' materials (sprites' too, as iTween fades them) and texts of the object and its children.
+    // Alpha of renderers' materials (sprites' too, as iTween fades them) of the object and its children.
     static IEnumerable<(Func<float> get, Action<float> set)> Alphas(GameObject go)
     {
-        foreach (var c in go.GetComponentsInChildren<Component>(true))
-        {
-            switch (c)
-            {
-                case Renderer r:
-                    yield return (() => r.material.color.a, a => r.material.color = new Color(r.material.color.r, r.material.color.g, r.material.color.b, a));
-                    break;
-                case UnityEngine.UI.Graphic g:
-                    yield return (() => g.color.a, a => g.color = new Color(g.color.r, g.color.g, g.color.b, a));
-                    break;
-                case TextMesh tm:
-                    yield return (() => tm.color.a, a => tm.color = new Color(tm.color.r, tm.color.g, tm.color.b, a));
-                    break;
-            }
-        }
+        foreach (var r in go.GetComponentsInChildren<Renderer>(true))
+            yield return (() => r.material.color.a, a => r.material.color = new Color(r.material.color.r, r.material.color.g, r.material.color.b, a));
     }
 
     static float Ease(EaseType type, float p)
     {
         switch (type)
         {
-            case EaseType.easeInQuad: return p * p;
             case EaseType.easeOutQuad: return 1 - (1 - p) * (1 - p);
             case EaseType.easeInOutQuad: return p < 0.5f ? 2 * p * p : 1 - 2 * (1 - p) * (1 - p);
-            case EaseType.easeInCubic: return p * p * p;
             case EaseType.easeOutCubic: return 1 - (1 - p) * (1 - p) * (1 - p);
             case EaseType.easeInOutCubic: return p < 0.5f ? 4 * p * p * p : 1 - 4 * (1 - p) * (1 - p) * (1 - p);
-            case EaseType.easeInSine: return 1 - (float)Math.Cos(p * Math.PI / 2);
-            case EaseType.easeOutSine: return (float)Math.Sin(p * Math.PI / 2);
             case EaseType.easeInOutSine: return (1 - (float)Math.Cos(p * Math.PI)) / 2;
             case EaseType.easeOutExpo: return p >= 1 ? 1 : 1 - (float)Math.Pow(2, -10 * p);
             case EaseType.easeOutElastic:
