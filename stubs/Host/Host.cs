@@ -11,22 +11,19 @@ using UnityEngine;
 public static class Host
 {
     public static readonly List<string> Lines = new List<string>();
-    public static Action<string> Output = Console.WriteLine;
     internal static bool quitRequested;
     public static bool QuitRequested => quitRequested;
 
     public static void Report(string line)
     {
         Lines.Add(line);
-        Output?.Invoke(line);
+        Console.WriteLine(line);
     }
-
-    public static string ScenesFolder = Path.Combine(AppContext.BaseDirectory, "Scenes");
 
     // A new run: the objects, timers and input of an earlier run go.
     public static void Start(string scene)
     {
-        UnityEngine.Engine.sceneFile = name => Path.Combine(ScenesFolder, name + ".json");
+        UnityEngine.Engine.sceneFile = name => Path.Combine(AppContext.BaseDirectory, "Scenes", name + ".json");
         foreach (var go in UnityEngine.Engine.LiveObjects().Where(g => g.transform.parent == null)) go.keepOnLoad = false;
         UnityEngine.Engine.pendingLoad = null;
         Time.timeScale = 1;
@@ -55,8 +52,7 @@ public static class Host
 
     public static string Click(string path)
     {
-        var go = UnityEngine.Engine.LiveObjects().FirstOrDefault(g => g.transform.Path() == path && !g.destroyed)
-                 ?? GameObject.Find(path);
+        var go = Find(path);
         string why = go == null ? "no object " + path
             : !go.activeInHierarchy ? path + " is not active"
             : go.GetComponent<UnityEngine.UI.Button>() is var b && b == null ? path + " has no Button"
@@ -108,6 +104,12 @@ public static class Host
                 case Collider2D col: if (col.enabled) sb.Append(" ").Append(col.GetType().Name); break;
                 case ParticleEmitter pe: sb.Append(pe.emit ? " emit" : " emit(off)"); break;
                 case UnityEngine.UI.Button b: sb.Append(b.interactable ? " button" : " button(off)"); break;
+                case LWF.LWFObject lo when lo.lwf != null:
+                    // The label each movie last played: _root's as movie=, _root.face's as face=.
+                    foreach (var m in lo.lwf.movies.Where(m => m.Value.label != null))
+                        sb.Append(m.Key == "_root" ? " movie=" : " " + m.Key.Substring(m.Key.LastIndexOf('.') + 1) + "=").Append(m.Value.label);
+                    if (lo.lwf._root.alpha != 1) sb.Append(FormattableString.Invariant($" alpha={lo.lwf._root.alpha:0.##}"));
+                    break;
                 case Renderer rd: if (rd.material.color.a != 1) sb.Append(FormattableString.Invariant($" alpha={rd.material.color.a:0.##}")); break;
             }
         }
