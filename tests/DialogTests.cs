@@ -10,14 +10,7 @@ public class DialogTests
 {
     const string Hint = "HintDialogCanvas(Clone)/HintDialog/", Next = "NextDialogCanvas(Clone)/NextDialog/";
 
-    static int Play()
-    {
-        Game.NewDataFolder();
-        int from = Host.Lines.Count;
-        Host.Start("Stage6");
-        Host.Wait(1);
-        return from;
-    }
+    static int Play() => Game.Play("Stage6");
 
     static bool TouchOn() => Host.Find("TouchLayer").GetComponent<BoxCollider2D>().enabled;
 

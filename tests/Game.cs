@@ -48,14 +48,21 @@ static class Game
 
     public static string Text(string path) => Host.Find(path).GetComponent<UnityEngine.UI.Text>().text;
 
-    // A new player starts the stage, touches the heroine at (-6, -1.7), moves the finger through
-    // the points xy (x, y, x, y, ...) and releases. Returns the host's line count before the start.
-    public static int Draw(string scene, params float[] xy)
+    // A new player starts the stage. Returns the host's line count before the start.
+    public static int Play(string scene)
     {
         NewDataFolder();
         int from = Host.Lines.Count;
         Host.Start(scene);
         Host.Wait(1);
+        return from;
+    }
+
+    // Play, then a touch on the heroine at (-6, -1.7), the finger moved through the points xy
+    // (x, y, x, y, ...) and released.
+    public static int Draw(string scene, params float[] xy)
+    {
+        int from = Play(scene);
         Host.Down(-6, -1.7f);
         for (int i = 0; i < xy.Length; i += 2) Host.Move(xy[i], xy[i + 1]);
         Host.Up();

@@ -5,20 +5,12 @@ using Xunit;
 
 public class StagePlayTests
 {
-    static void Play(string scene)
-    {
-        Game.NewDataFolder();
-        Host.Start(scene);
-        Host.Wait(1);
-    }
-
     static void DrawRight() => Game.Draw("Stage1", -5, -2, -4, -2, -2, -2);
 
     [Fact]
     public void ALineFromTheHeroineRunsInALoopAndOthersAreDropped()
     {
-        int from = Host.Lines.Count;
-        Play("Stage1");
+        int from = Game.Play("Stage1");
         Host.Down(4, 3);
         Assert.Null(Host.Find("MyLine"));
         Host.Up();

@@ -77,9 +77,9 @@ namespace UnityEngine
         }
     }
 
+    // Every clip lasts one second.
     public class AudioClip : Object
     {
-        public float length = 1;
         public AudioClip(string name) { this.name = name; }
     }
 
@@ -90,7 +90,7 @@ namespace UnityEngine
         public float volume = 1;
         bool playing;
         float startedAt;
-        public bool isPlaying => playing && clip != null && (loop || Time.unscaledTime - startedAt < clip.length);
+        public bool isPlaying => playing && clip != null && (loop || Time.unscaledTime - startedAt < 1);
         public void Play()
         {
             if (clip == null) return;
@@ -137,7 +137,6 @@ namespace UnityEngine
     public class TextMesh : Component
     {
         public string text = "";
-        public Color color = Color.white;
     }
 
     public class CanvasGroup : Component
