@@ -70,7 +70,9 @@ public class CanvasButton : MonoBehaviour {
 	
 	public void ShowHintDialog() {
 		// m_baloonGO is set only on the hint button whose parent has a HintBaloon child.
-		m_baloonGO.SetActive( false);
+		if( m_baloonGO != null) {
+			m_baloonGO.SetActive( false);
+		}
 		m_layer.ShowHintDialog();
 	}
 }

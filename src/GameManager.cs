@@ -216,7 +216,7 @@ public class GameManager {
 		string data = resource.text;
 
 		//行に分割
-		var lines = data.Split(Environment.NewLine.ToCharArray());
+		var lines = data.Split("\r\n".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 		foreach(var line in lines) {
 
 			//行分解
@@ -272,7 +272,7 @@ public class GameManager {
 		string data = resource.text;
 
 		//行に分割
-		var lines = data.Split(Environment.NewLine.ToCharArray());
+		var lines = data.Split("\r\n".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 		foreach(var line in lines) {
 
 			//行分解
@@ -286,8 +286,7 @@ public class GameManager {
 				index = int.Parse(items[0]);
 				gate = int.Parse(items[1]);
 			} catch {
-				// A row that fails to parse ends the whole read. An empty or bad line stops every
-				// row after it.
+				// A row that fails to parse ends the whole read; empty lines are already dropped.
 				break;
 			}
 
@@ -329,7 +328,7 @@ public class GameManager {
 		string data = resource.text;
 
 		//行に分割
-		var lines = data.Split(Environment.NewLine.ToCharArray());
+		var lines = data.Split("\r\n".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 		foreach(var line in lines) {
 
 			//行分解
@@ -374,7 +373,7 @@ public class GameManager {
 		string data = resource.text;
 
 		//行に分割
-		var lines = data.Split(Environment.NewLine.ToCharArray());
+		var lines = data.Split("\r\n".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 		foreach(var line in lines) {
 
 			//行分解
@@ -443,7 +442,7 @@ public class GameManager {
 		string data = resource.text;
 
 		//行に分割
-		var lines = data.Split(Environment.NewLine.ToCharArray());
+		var lines = data.Split("\r\n".ToCharArray(), StringSplitOptions.RemoveEmptyEntries);
 		foreach(var line in lines) {
 
 			//行分解

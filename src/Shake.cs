@@ -63,6 +63,10 @@ public class Shake : MonoBehaviour {
 
 				if (m_moveType == Shake.moveType.moveByCount) {
 					-- m_ShakeCount;
+					// The last cycle is done: no move past it.
+					if (m_ShakeCount < 0) {
+						return;
+					}
 				}
 			}
 

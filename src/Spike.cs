@@ -91,7 +91,8 @@ public class Spike : MonoBehaviour {
 	}
 
 	void SetSpikePos(int pos){
-		for (int i = 0; i < 5; i++) {
+		// Slots past the last child stay null.
+		for (int i = 0; i < 5 && _spikes [i] != null; i++) {
 			_spikes [i].GetComponent<SpriteRenderer> ().sprite = LoadSprite ("Spike_" + pos);
 		}
 	}

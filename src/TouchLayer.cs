@@ -437,6 +437,7 @@ public class TouchLayer : MonoBehaviour {
 
 				//init myline
 				m_myLine.Init(FPS);
+				m_completePoint = Vector3.zero;
                 m_myLine.AddPosition(offset);
                 
                 //通知用
@@ -495,10 +496,10 @@ public class TouchLayer : MonoBehaviour {
 		        // the line.
 		        LayerMask layerMask = (1 << 0) | (1 << 7);
 		        hits = Physics2D.RaycastAll(endPos, dir, dist, layerMask);
-		        // Every hit along the segment is handled in the order returned, so a later hit
-		        // overwrites pos and dist; blockFlg stays set once any blocking tag is seen.
+		        // Hits come nearest first and a later hit overwrites pos and dist; once a blocking
+		        // tag is seen the farther hits are skipped, so the segment ends at the first wall.
 		        foreach (RaycastHit2D hit2 in hits) {
-		            if (hit2.collider != null) {
+		            if (hit2.collider != null && !blockFlg) {
 		                switch ((string)hit2.collider.gameObject.tag) {
 		                case "FlipMark":
 		                case "ReverseY":
@@ -559,7 +560,8 @@ public class TouchLayer : MonoBehaviour {
 				}
 			}
 			
-			if (blockFlg) {
+			// A line that reached MAX_LINECOUNT on this step has already started.
+			if (blockFlg && !m_moveStart) {
 				//壁を超えたらスイッチON
 				StartMyLine();
 			}

@@ -356,6 +356,7 @@ public class Tutorial : MonoBehaviour {
             ClearAllCommentWithFadeOut();
             foreach (var l_objects in m_getCoinComments)
             {
+                ShowAgain(l_objects);
                 l_objects.SetActive(true);
                 ReplaceComment(l_objects);
             }
@@ -385,6 +386,7 @@ public class Tutorial : MonoBehaviour {
                 m_layer.SetCollider(false);
                 foreach (var l_objects in m_getKeyComments)
                 {
+                    ShowAgain(l_objects);
                     l_objects.SetActive(true);
                     ReplaceComment(l_objects);
                 }
@@ -436,6 +438,19 @@ public class Tutorial : MonoBehaviour {
             l_objects.SetActive(false);
         }
     }
+
+    /// <summary>
+    /// A comment shown again is taken out of a fade still running and comes back fully opaque.
+    /// </summary>
+    void ShowAgain(GameObject comment)
+    {
+        m_targets.Remove(comment);
+        var l_canvas = comment.GetComponent<CanvasGroup>();
+        if (l_canvas != null)
+        {
+            l_canvas.alpha = 1.0f;
+        }
+    }
     
     public void OnGoal()
     {
@@ -446,6 +461,7 @@ public class Tutorial : MonoBehaviour {
             ClearAllCommentWithFadeOut();
             foreach (var l_objects in m_forgetKeyComments)
             {
+                ShowAgain(l_objects);
                 l_objects.SetActive(true);
                 ReplaceComment(l_objects);
             }

@@ -70,6 +70,14 @@ public class StageObjectsTests
         Assert.Equal(1, Host.Lines.Skip(from).Count(l => l == "[scene] Stage3"));
         Host.Wait(0.6f);
         Assert.Equal(2, Host.Lines.Skip(from).Count(l => l == "[scene] Stage3"));
+
+        // A row of four spikes rises with no error.
+        from = Host.Lines.Count;
+        Host.Start("Stage3");
+        Host.Find("Spikes/N5").transform.SetParent(null);
+        Host.Wait(1.3f);
+        Assert.Equal("Spike_11", Host.Find("Spikes/N4/Spike").GetComponent<SpriteRenderer>().sprite.name);
+        Assert.DoesNotContain(Host.Lines.Skip(from), l => l.StartsWith("[error]"));
     }
 
     [Fact]
@@ -106,10 +114,15 @@ public class StageObjectsTests
         Game.WithLang("en_US.UTF-8", () =>
         {
             Host.Start("Stage36");
+            // Shaken by count, the leaf ends where it began.
+            var leaf = Host.Find("Leaf");
+            leaf.GetComponent<Shake>().m_moveType = Shake.moveType.moveByCount;
             Host.Frame();
             Assert.False(Host.Find("SignJa").activeSelf);
             Assert.True(Host.Find("SignOther").activeSelf);
             Assert.Equal("board_en", Host.Find("Board").GetComponent<SpriteRenderer>().sprite.name);
+            Host.Wait(1);
+            Near(-4, 3, leaf.transform.position, 0.02f);
             return 0;
         });
     }

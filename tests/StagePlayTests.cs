@@ -71,4 +71,24 @@ public class StagePlayTests
         Host.Wait(0.2f);
         Assert.True(Host.Find("MyLine").transform.position.x < x, "after the side wall the line runs left");
     }
+
+    [Fact]
+    public void ADrawnLineStopsAtTheFirstWallAndStartsOnce()
+    {
+        // A wall between the heroine and Coin1: the stroke to the coin ends at the wall.
+        Game.Play("Stage1");
+        Host.Find("Wall1").transform.position = new Vector3(-4.5f, -2, 0);
+        Host.Down(-6, -1.7f);
+        Host.Move(-3, -1.7f);
+        Assert.Equal(11, Host.Find("MyLine").GetComponent<MyLine>().GetCount());
+
+        // The line reaches its limit on the stroke that meets the wall: one start, one sound.
+        Game.Play("Stage1");
+        Host.Find("Wall1").transform.position = new Vector3(3.5f, 1.5f, 0);
+        Host.Down(-6, -1.7f);
+        foreach (var x in new[] { -6f, -3, 0 }) Host.Move(x, 1.8f);
+        int from = Host.Lines.Count;
+        Host.Move(3.5f, 1.8f);
+        Assert.Single(Host.Lines.Skip(from), l => l == "[audio] se05");
+    }
 }

@@ -120,4 +120,43 @@ public class TalkTutorialTests
         WaitFor(() => Comment("NextTip") != null, 2);
         Assert.NotNull(Host.Find("NextDialogCanvas(Clone)"));
     }
+
+    [Fact]
+    public void ACoinCommentShownAgainStaysInView()
+    {
+        Game.NewDataFolder();
+        Host.Start("Stage8");
+        Host.Wait(1.6f);
+        Host.Click("TalkControl/Button");
+        Host.Wait(0.2f);
+        Host.Click("TalkControl/Button");
+        Host.Wait(1.6f);
+        Host.Down(-6, -2.3f);
+        Host.Move(-7, -2.3f);
+        Host.Up();
+        WaitFor(() => Host.Find("MyLine") == null, 3);
+
+        // Shown three times: two coins together, then one after the first key's comment.
+        var tutorial = Host.Find("TutorialControl").GetComponent<Tutorial>();
+        tutorial.m_getCoinCommentsShowCount = 3;
+        tutorial.m_showKeyCommentsAfterCount = 1;
+        var coin = Host.Find("Coin1");
+        Object.Instantiate(coin, new Vector3(-2.5f, -2, 0), Quaternion.identity);
+        var late = (GameObject)Object.Instantiate(coin, new Vector3(1, -2, 0), Quaternion.identity);
+        var canvas = Host.Find("TutorialControl/CoinGot").GetComponent<CanvasGroup>();
+        Host.Down(-6, -2.3f);
+        Host.Move(-5, -2.3f);
+        Host.Move(-4, -2.3f);
+        Host.Move(-2, -2.3f);
+        Host.Up();
+        for (int i = 0; i < 120 && Host.Find("PickupGoalKey") != null; i++)
+        {
+            Assert.NotNull(Comment("CoinGot"));
+            Host.Frame();
+        }
+        WaitFor(() => late == null, 2);
+        Host.Frame();
+        Assert.NotNull(Comment("CoinGot"));
+        Assert.Equal(1f, canvas.alpha);
+    }
 }

@@ -26,6 +26,22 @@ public class TitleTests
         Assert.Equal("Would you rate this game?\nIt helps us a lot.", en.GetDialogText(2));
         Assert.Equal("Stage1", en.GetStageNameByIndex(1));
         Assert.Equal(9, en.GetNeededStarsByArea(2));
+
+        // Tables saved with CRLF line ends, a blank line and a line break at the end read the same.
+        var stages = Resources.Load<TextAsset>("Master/stages");
+        var gates = Resources.Load<TextAsset>("Master/areaGates");
+        var text = typeof(TextAsset).GetProperty("text");
+        string stagesText = stages.text, gatesText = gates.text;
+        try
+        {
+            text.SetValue(stages, stagesText.Replace("\n", "\r\n") + "\r\n");
+            text.SetValue(gates, gatesText.Replace("1\t8\n", "1\t8\n\n"));
+            Game.Restart();
+            Assert.Equal("Stage1", GameManager.Instance.GetStageNameByIndex(1));
+            Assert.Equal(60, GameManager.Instance.GetStageIndexByName("Stage60"));
+            Assert.Equal(9, GameManager.Instance.GetNeededStarsByArea(2));
+        }
+        finally { text.SetValue(stages, stagesText); text.SetValue(gates, gatesText); Game.Restart(); }
     }
 
     [Fact]
