@@ -105,6 +105,14 @@ public class StageMapTests
         Host.Wait(2);
         Assert.Equal(-20.48f, Host.Find("SelectTouchLayer").transform.position.x, 2);
         Assert.True(Host.Find("ChapterTitleCanvas/ChapterPanel").GetComponent<ChapterTitle>().isShow);
+
+        // A release on the very drag frame that started the drag snaps too, and the banner comes back.
+        Map((1, 3));
+        Host.Down(6, -4);
+        foreach (var x in new[] { 5f, 4, 3 }) Host.Move(x, -4);
+        Host.Up();
+        Host.Wait(2);
+        Assert.True(Host.Find("ChapterTitleCanvas/ChapterPanel").GetComponent<ChapterTitle>().isShow);
     }
 
     [Fact]
