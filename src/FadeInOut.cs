@@ -15,7 +15,7 @@ public class FadeInOut : MonoBehaviour
 	// Use this for initialization
 	void Start () {
         // Saved so resetColor can undo the alpha changes below.
-        originColor = (Vector4)(GetComponent<SpriteRenderer>().color);
+        originColor = GetComponent<SpriteRenderer>().color;
 	}
 	
 	// Update is called once per frame

@@ -640,7 +640,7 @@ public class GameManager {
 			int offset = 0;
 			while(offset < array.Length) 
 			{
-				int length = (int)array[offset];
+				int length = array[offset];
 				++offset;
 
 				// A record needs room for its name plus the star byte that follows. A cut-off tail
@@ -655,7 +655,7 @@ public class GameManager {
 
 				string starsKey = ue.GetString(name);
 
-				int stars = (int)array[offset];
+				int stars = array[offset];
 				++offset;
 				// Bytes read back as 0..255, so the negative marks arrive as 0xFF and 0xFE and are
 				// restored here.

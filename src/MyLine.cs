@@ -315,7 +315,7 @@ public class MyLine : MonoBehaviour {
 					if (m_goal != null) {
 						if (m_keyCount <= 0) {
 							// Assumes the goal has a child named Lock; without it this throws.
-							Transform o = (Transform)this.m_goal.transform.Find ("Lock");
+							Transform o = this.m_goal.transform.Find ("Lock");
 							o.gameObject.SetActive (false);
 							SingletonMonoBehaviour<SoundManager>.Instance.PlaySE (SE_GATE_OPEN);
 						}
@@ -462,7 +462,7 @@ public class MyLine : MonoBehaviour {
 
 		// Advances as many steps as frames elapsed by this time; FPS must be set by Init first,
 		// and an empty m_list divides by zero.
-		int countForMove = (int)((float)time * this.FPS);
+		int countForMove = (int)(time * this.FPS);
 		int i = m_moveCount % m_list.Count;
 
 		while(m_moveCount < countForMove){

@@ -52,7 +52,7 @@ public class NextDialog : MonoBehaviour {
         if (target != null)
         {
             // Positionの位置変更
-            RectTransform position = (target.gameObject as GameObject).GetComponent<RectTransform>();
+            RectTransform position = target.gameObject.GetComponent<RectTransform>();
             if (position != null)
             {
                 Vector2 newPos = position.anchoredPosition;

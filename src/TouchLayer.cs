@@ -158,7 +158,7 @@ public class TouchLayer : MonoBehaviour {
 			// A DrawGauge is loaded from Resources only when the scene does not already have one.
 			m_gaugeGO = (GameObject)(Instantiate(Resources.Load("Prefabs/UI/DrawGauge")));
 		}
-        m_routeGauge = ((GameObject)(GameObject.Find("RouteGauge"))).GetComponent<RouteGauge>();
+        m_routeGauge = GameObject.Find("RouteGauge").GetComponent<RouteGauge>();
 	
 		if (m_alice != null) {
 			m_status = StageStatus.STAT_PLAY;
@@ -463,7 +463,7 @@ public class TouchLayer : MonoBehaviour {
 	private void OnMouseDrag () {
         // Drawing is only allowed while playing, before the character moves, and once OnMouseDown
         // has created a line with at least its start point.
-        if (m_status == StageStatus.STAT_PLAY && !m_moveStart && (bool)m_myLine && m_myLine.GetCount() > 0 && IsSingleTouch()) {
+        if (m_status == StageStatus.STAT_PLAY && !m_moveStart && m_myLine && m_myLine.GetCount() > 0 && IsSingleTouch()) {
             //座標取得
             if (!m_isDragStart)
             {
@@ -500,7 +500,7 @@ public class TouchLayer : MonoBehaviour {
 		        // tag is seen the farther hits are skipped, so the segment ends at the first wall.
 		        foreach (RaycastHit2D hit2 in hits) {
 		            if (hit2.collider != null && !blockFlg) {
-		                switch ((string)hit2.collider.gameObject.tag) {
+		                switch (hit2.collider.gameObject.tag) {
 		                case "FlipMark":
 		                case "ReverseY":
 		                case "PickupCoin":
