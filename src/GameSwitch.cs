@@ -1,15 +1,9 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 public class GameSwitch : MonoBehaviour
 {
     public Gate m_gate;
     
-	/// <summary>
-	/// Used by no code in this file.
-	/// </summary>
-	static Dictionary<string, int> lm;
-
     void OnTriggerEnter2D (Collider2D other)
     {
         // Only objects tagged "Alice" toggle the gate; other tags are ignored.

@@ -180,8 +180,6 @@ public class HintDialog : MonoBehaviour {
 	private void SetHintPoint(){
 		Transform tr = transform.Find("HintPoint");
 		if(tr != null){
-			DateTime saveTime = GameManager.Instance.LastAdTime;
-			
 			tr.GetComponent<Text>().text = GameManager.Instance.HintPoint.ToString();
 		}
 	}

@@ -12,7 +12,6 @@ public class UIFadeIn : MonoBehaviour {
 	void Start () {
         RectTransform parentRT = this.gameObject.GetComponent<RectTransform>();
         float originX = parentRT.anchoredPosition.x;
-        float origiinY = parentRT.anchoredPosition.y;
         // Only Y jumps to FROM_Y; X keeps its anchored value.
         this.gameObject.GetComponent<RectTransform>().anchoredPosition = new Vector2(
                     originX,
