@@ -147,8 +147,8 @@ public class AliceForStagSelect : MonoBehaviour {
 
     private GameObject FindGateByIndex(int index)
     {
-        GameObject[] l_selectButtons = GameObject.FindGameObjectsWithTag("AreaGate");
-        foreach(var gate in l_selectButtons)
+        GameObject[] l_areaGates = GameObject.FindGameObjectsWithTag("AreaGate");
+        foreach(var gate in l_areaGates)
         {
             int areaNumber = gate.GetComponent<AreaGate>().m_areaNumber;
 

@@ -22,8 +22,8 @@ public class LineButton : MonoBehaviour {
         NextDialog nd = transform.parent.gameObject.GetComponent<NextDialog>();
         // Each "{STAGE}" in tutorial text 41 becomes LastIndex.
         m_message = GameManager.Instance.GetTutorialText(41);
-        int totalAllStageCount = GameManager.Instance.LastIndex;
-        m_message = m_message.Replace("{STAGE}", totalAllStageCount.ToString());
+        int nowStage = GameManager.Instance.LastIndex;
+        m_message = m_message.Replace("{STAGE}", nowStage.ToString());
 
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(nd.SE_BUTTON);
 
@@ -31,7 +31,7 @@ public class LineButton : MonoBehaviour {
         string EventName = "Social Message";
         Hashtable eventParameters = new Hashtable();
         eventParameters.Add("type", "Line");
-        eventParameters.Add("Stage", totalAllStageCount.ToString());
+        eventParameters.Add("Stage", nowStage.ToString());
         FlurryManager.logEvent(EventName, eventParameters);
 
         string line = "line://msg/text/?" + WWW.EscapeURL(m_message);

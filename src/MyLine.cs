@@ -155,7 +155,7 @@ public class MyLine : MonoBehaviour {
 			}
 		}
 		else{
-			//描画オブジェクトが線に向かっている（線はスルー判定にしている）не 場合
+			//描画オブジェクトが線に向かっている（線はスルー判定にしている）のではない場合
 			if(!m_layer.SkipRayDetection){
 
 				switch(other.gameObject.tag){

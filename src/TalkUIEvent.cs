@@ -10,10 +10,10 @@ public class TalkUIEvent : MonoBehaviour {
 	// Use this for initialization
 	void Start () {
         // トークコントロールを取得する
-        GameObject touchLayer = GameObject.FindWithTag("TalkControl");
-        if (touchLayer != null)
+        GameObject talkControl = GameObject.FindWithTag("TalkControl");
+        if (talkControl != null)
         {
-            m_talkControl = touchLayer.GetComponent<TalkControl>();
+            m_talkControl = talkControl.GetComponent<TalkControl>();
         }
     }
 	

@@ -429,11 +429,11 @@ public class TouchLayer : MonoBehaviour {
                 
                 //始める位置以外は無視して赤線の生成
                 GameObject myLineGO = (GameObject)(Resources.Load("Prefabs/Stage/MyLine"));
-                GameObject juiceCloneGO = (GameObject)(Instantiate(myLineGO, offset, Quaternion.identity));
-                juiceCloneGO.name = "MyLine";
-                juiceCloneGO.layer = LayerMask.NameToLayer("MyLine");
+                GameObject myLineCloneGO = (GameObject)(Instantiate(myLineGO, offset, Quaternion.identity));
+                myLineCloneGO.name = "MyLine";
+                myLineCloneGO.layer = LayerMask.NameToLayer("MyLine");
 
-                m_myLine = (MyLine)juiceCloneGO.GetComponent(typeof(MyLine));
+                m_myLine = (MyLine)myLineCloneGO.GetComponent(typeof(MyLine));
 
 				//init myline
 				m_myLine.Init(FPS);

@@ -22,8 +22,8 @@ public class TweetButton : MonoBehaviour {
         // must carry a NextDialog.
         NextDialog nd = transform.parent.gameObject.GetComponent<NextDialog>();
         m_message = GameManager.Instance.GetTutorialText(41);
-        int totalAllStageCount = GameManager.Instance.LastIndex;
-        m_message = m_message.Replace("{STAGE}", totalAllStageCount.ToString());
+        int nowStage = GameManager.Instance.LastIndex;
+        m_message = m_message.Replace("{STAGE}", nowStage.ToString());
 
         SingletonMonoBehaviour<SoundManager>.Instance.PlaySE(nd.SE_BUTTON);
 
@@ -34,7 +34,7 @@ public class TweetButton : MonoBehaviour {
         string EventName = "Social Message";
         Hashtable eventParameters = new Hashtable();
         eventParameters.Add("type", "Twitter");
-        eventParameters.Add("Stage", totalAllStageCount.ToString());
+        eventParameters.Add("Stage", nowStage.ToString());
         FlurryManager.logEvent(EventName, eventParameters);
     }
 }
