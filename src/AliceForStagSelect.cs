@@ -66,9 +66,9 @@ public class AliceForStagSelect : MonoBehaviour {
                     }
 
                     int nextIndex = index + 1;
-                    // A star value below -1 marks a stage not yet unlocked. Only such a stage
-                    // triggers the unlock walk.
-                    if (GameManager.Instance.GetStageStarByIndex(nextIndex) < -1)
+                    // A star value below STAGE_OPEN marks a stage not yet unlocked. Only such a
+                    // stage triggers the unlock walk.
+                    if (GameManager.Instance.GetStageStarByIndex(nextIndex) < GameManager.STAGE_OPEN)
                     {
                         m_lastGO = FindByIndex(index);
                         if (m_lastGO != null)
@@ -186,7 +186,7 @@ public class AliceForStagSelect : MonoBehaviour {
     {
         StageSelectButton button = next.GetComponent<StageSelectButton>();
 
-        GameManager.Instance.AddStageCoin(button.NextSceneName, -1,(int)VideoPopup.VideoType.UNLOCK_STAGE_TYPE);
+        GameManager.Instance.AddStageCoin(button.NextSceneName, GameManager.STAGE_OPEN,(int)VideoPopup.VideoType.UNLOCK_STAGE_TYPE);
         button.RefreshCurrentStatus();
 
         // ステージオープンエフェクト

@@ -109,9 +109,9 @@ public class StageSelectButton : MonoBehaviour {
 	
 	public void RefreshCurrentStatus() {
 		int star = GameManager.Instance.GetStageStar( m_nextSceneName);
-		// A star value of -2 or above means playable. Anything lower locks the stage and shows it
-		// greyed out.
-		m_isActive = (star >= -2)?true:false;
+		// A star value of STAGE_READY or above means playable. Anything lower locks the stage and
+		// shows it greyed out.
+		m_isActive = (star >= GameManager.STAGE_READY)?true:false;
 		
 		if( m_isActive || FORCE_ON) {
 			SetStars( star);

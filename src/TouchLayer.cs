@@ -306,11 +306,11 @@ public class TouchLayer : MonoBehaviour {
                     // only once.
                     m_status = StageStatus.STAT_NULL;
                     GameManager.Instance.AddStageCoin(Application.loadedLevelName, m_coinCount, m_maxCoinCount);
-					// When the next stage holds -3, it is given -2 with a maximum of 3 via
-					// AddStageCoinByIndex, and only for indices below 60.
-					if (m_stageIndex < 60 && GameManager.Instance.GetStageStarByIndex(m_stageIndex + 1) == -3)
+					// When the next stage holds STAGE_NULL, it is given STAGE_READY with a maximum of 3
+					// via AddStageCoinByIndex, and only for indices below STAGE_MAX.
+					if (m_stageIndex < GameManager.STAGE_MAX && GameManager.Instance.GetStageStarByIndex(m_stageIndex + 1) == GameManager.STAGE_NULL)
 					{
-						GameManager.Instance.AddStageCoinByIndex(m_stageIndex + 1, -2, 3);
+						GameManager.Instance.AddStageCoinByIndex(m_stageIndex + 1, GameManager.STAGE_READY, 3);
 					}
                     Debug.Log("Clear : index=" + m_stageIndex + " isGPSLogin=" + GooglePlayManager.Instance.IsGPSLogin);
                     // Every fifth stage closes a chapter; the chapter number uses the same formula
