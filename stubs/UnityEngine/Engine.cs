@@ -1,5 +1,5 @@
 // Stand-in for the Unity player loop: object registry, Awake/Start/Update, Invoke, coroutines,
-// messages, destroys, scene loads, Instantiate and the per-frame order of DESIGN.md.
+// messages, destroys, scene loads, Instantiate and a fixed per-frame order.
 using System;
 using System.Collections;
 using System.Collections.Generic;

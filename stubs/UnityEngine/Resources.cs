@@ -1,5 +1,5 @@
 // Stand-in for Unity's Resources and for its scene and prefab files: reads the plain JSON asset
-// format of DESIGN.md ("Asset format") from the output's Resources/ and the host's Scenes/.
+// format that the README describes from the output's Resources/ and the host's Scenes/.
 using System;
 using System.Collections.Generic;
 using System.IO;
